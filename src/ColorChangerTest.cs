@@ -1,0 +1,24 @@
+using UnityEngine;
+
+public class ColorChangerTest : MonoBehaviour
+{
+    public Renderer r;
+    public Color color;
+
+    ColorChanger cc;
+
+    /// <summary>
+    /// Falls back to this object's Renderer when none is assigned in the inspector.
+    /// </summary>
+    void Awake()
+    {
+        if (r == null) r = GetComponent<Renderer>();
+        cc = new ColorChanger(r);
+    }
+
+    void Update()
+    {
+        // Reapplies the colour every frame so inspector edits show up at once.
+        cc.SetColor(color);
+    }
+}

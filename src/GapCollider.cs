@@ -1,0 +1,29 @@
+using UnityEngine;
+
+public class GapCollider : MonoBehaviour {
+
+	public GameObject gapCollider;
+	public string layerName = "MovingObject";
+	private int layerID;
+
+	void Start () {
+		layerID = LayerMask.NameToLayer(layerName);
+	}
+	
+	void OnTriggerEnter ( Collider other  ){
+		Debug.Log("ENTER");
+		if(other.gameObject.layer == layerID) {
+			gapCollider.SetActive(false);
+		}
+	}
+
+	void OnTriggerExit ( Collider other  ){
+		Debug.Log("EXIT");
+        // Any object leaving re-enables the gap, whatever its layer.
+        gapCollider.SetActive(true);
+	}
+
+	void Update () {
+	
+	}
+}
