@@ -14,5 +14,9 @@ public static class ControllerProfiles {
     new PS2Profile(),
     new PS3Profile(),
     new PS4Profile(),
+    new AppleMFiProfile(),
+    new XboxOneNativeProfile(),
+    new Xbox360Profile(),
+    new PS4NativeProfile(),
   };
 }

@@ -1,0 +1,6 @@
+public enum HelpBoxType {
+  None,
+  Info,
+  Warning,
+  Error
+}

@@ -1,0 +1,23 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Each test starts from a fresh engine stand-in with its own data folder.</summary>
+public abstract class EngineTest : IDisposable {
+  protected readonly string dataPath;
+
+  protected EngineTest() {
+    dataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+    Directory.CreateDirectory(dataPath);
+    Application.persistentDataPath = dataPath;
+    Engine.Reset();
+  }
+
+  public void Dispose() {
+    Engine.Reset();
+    try { Directory.Delete(dataPath, true); } catch (IOException) { }
+  }
+}
