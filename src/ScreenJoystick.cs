@@ -235,7 +235,7 @@ public class ScreenJoystick : MonoBehaviour
     [Conditional("DEBUG")]
     protected void Log(string message)
     {
-        Debug.Log("[ScreenJoystick] " + message);
+        UnityEngine.Debug.Log("[ScreenJoystick] " + message);
     }
 
     #endregion
