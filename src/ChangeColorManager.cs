@@ -1,4 +1,5 @@
 using UnityEngine;
+using InBetween;
 
 /// <summary>
 /// Chooses a colour from the Button's colour enum and passes it to the ChangeColor on each direct

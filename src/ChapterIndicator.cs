@@ -1,6 +1,7 @@
 using ContentSlider;
 using UnityEngine;
 using UnityEngine.UI;
+using Slider = UnityEngine.UI.Slider;
 
 public class ChapterIndicator : ContentSlider.Indicator
 {

@@ -2,6 +2,7 @@ using ContentSlider;
 using System;
 using UnityEngine;
 using UnityEngine.UI;
+using Slider = UnityEngine.UI.Slider;
 
 public class EndIndicator : LevelIndicator
 {

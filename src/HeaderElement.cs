@@ -51,10 +51,11 @@ public class HeaderElement : MonoBehaviour {
 	void Change(string keyFragment)
 	{
 		if (useLocalizationSystem) {
-			currentKey = keyPrefix + keyFragment.ToLower ();
+			currentKey = keyFragment;
+			string key = keyPrefix + keyFragment.ToLower ();
 			
-			if (LanguageSystem.Instance.languageValues.ContainsKey (currentKey)) {
-				string s = LanguageSystem.Instance.languageValues [currentKey];
+			if (LanguageSystem.Instance.languageValues.ContainsKey (key)) {
+				string s = LanguageSystem.Instance.languageValues [key];
 				
 				textUIObject.text = s.ToUpper ();
 			} 

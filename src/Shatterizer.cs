@@ -73,7 +73,7 @@ public class Shatterizer : MonoBehaviour
 			foreach (MeshFilter f in obj.GetComponentsInChildren<MeshFilter>())
 				if (!preparedMeshes.Contains(f.mesh))
 				{
-					MeshFactory.SplitIntoIndividualTriangles(f.mesh, preserveUV: true);
+					MeshFactory.SplitIntoIndividualTriangles(f.mesh);
 					preparedMeshes.Add(f.mesh);
 				}
 		}
@@ -86,7 +86,7 @@ public class Shatterizer : MonoBehaviour
 			foreach (MeshFilter f in obj.GetComponentsInChildren<MeshFilter>())
 				if (!preparedMeshes.Contains(f.mesh))
 				{
-					MeshFactory.SplitIntoIndividualTrianglesSkinnedMesh (f.mesh, preserveUV: true);
+					MeshFactory.SplitIntoIndividualTrianglesSkinnedMesh (f.mesh);
 					preparedMeshes.Add (f.mesh);
 
 					// Reassigns the split mesh to the skinned renderer so it draws the

@@ -57,7 +57,7 @@ namespace UnityEngine
         public void Play()
         {
             if (clip == null) return;
-            if (playing) t = 0f;
+            if (playing && !paused) t = 0f;   // Play on a paused source resumes it, as in Unity
             playing = true; paused = false;
         }
         public void Stop() { playing = false; paused = false; t = 0f; }

@@ -41,8 +41,10 @@ namespace UnityEngine
     {
         internal static int m_loadedLevel;
         internal static List<string> m_scenes;
-        public static bool isEditor { get { return false; } }
-        public static bool isPlaying { get { return true; } }
+        /// <summary>Stand-in: settable so a test can run as inside the editor.</summary>
+        public static bool isEditor { get; set; }
+        /// <summary>Stand-in: settable so a test can run scripts as the editor does outside play mode.</summary>
+        public static bool isPlaying { get; set; } = true;
         public static bool isMobilePlatform { get; set; }
         /// <summary>Stand-in: settable so a test or the host can pick the data folder.</summary>
         public static string persistentDataPath { get; set; } = Path.Combine(Path.GetTempPath(), "game-stand-in");
@@ -160,6 +162,7 @@ namespace UnityEngine
             frameLength = 0.02f;
             Application.m_loadedLevel = 0; Application.m_scenes = null; Application.quitRequested = false;
             Application.systemLanguage = SystemLanguage.English;
+            Application.isEditor = false; Application.isPlaying = true;
             Resources.ClearCache();
             Input.Reset(); PlayerPrefs.Reset(); Screen.Reset(); Debug.Reset(); Physics2D.Reset();
         }

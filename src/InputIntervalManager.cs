@@ -1,0 +1,44 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// Menu input from the engine's UI axes ("Horizontal", "Vertical", "Submit"; the game's
+/// InputManager is disabled while the menu is open): a press fires at once and, while the axis is
+/// held, again every interval seconds.
+/// </summary>
+public class InputIntervalManager
+{
+	public Action OnActionPressed;
+	public Action<float> OnLeftRightPressed;
+	public Action<float> OnUpDownPressed;
+
+	public float interval = 0.3f;
+
+	float nextLeftRight, nextUpDown;
+
+	public void Update()
+	{
+		if (Input.GetButtonDown ("Submit") && OnActionPressed != null)
+		{
+			OnActionPressed ();
+		}
+
+		nextLeftRight = Repeat (Input.GetAxisRaw ("Horizontal"), OnLeftRightPressed, nextLeftRight);
+		nextUpDown = Repeat (Input.GetAxisRaw ("Vertical"), OnUpDownPressed, nextUpDown);
+	}
+
+	// Returns when the held axis fires next; a released axis fires at once when pressed again.
+	float Repeat(float value, Action<float> pressed, float next)
+	{
+		if (value == 0f)
+			return 0f;
+
+		if (Time.unscaledTime < next)
+			return next;
+
+		if (pressed != null)
+			pressed (value);
+
+		return Time.unscaledTime + interval;
+	}
+}

@@ -1,0 +1,4 @@
+public static class SubtitlesCore
+{
+    public static bool showSubtitles;
+}
