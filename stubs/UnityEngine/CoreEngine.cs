@@ -97,8 +97,20 @@ namespace UnityEngine
         /// <summary>Registers the code that builds a scene (scene files are not part of the stand-in).</summary>
         public static void RegisterScene(string name, Action build) { builders[name] = build; }
 
-        /// <summary>Runs code that creates objects as a scene load or Instantiate would: Awake/OnEnable come after it returns.</summary>
+        /// <summary>Runs code that creates objects as a scene load would: Awake/OnEnable come after it returns,
+        /// and what their Awake destroyed is gone before the first frame.</summary>
         public static void Build(Action build)
+        {
+            int mark = destroyQueue.Count;
+            Instantiating(build);
+            foreach (var item in destroyQueue.Skip(mark).Where(i => float.IsNegativeInfinity(i.Value)).ToArray())
+            {
+                destroyQueue.Remove(item);
+                if (item.Key) DestroyNow(item.Key);
+            }
+        }
+
+        internal static void Instantiating(Action build)
         {
             deferDepth++;
             try { build(); }
