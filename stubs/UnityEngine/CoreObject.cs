@@ -202,6 +202,7 @@ namespace UnityEngine
             }
             components.Add(c);
             type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null)?.Invoke(c, null);
+            Cloner.FillSerialized(c, 0);
             if (!isAsset && activeInHierarchy) Engine.Activate(c);
             return c;
         }
