@@ -25,7 +25,7 @@ public class ActivateGameobjects : MonoBehaviour
 				target.SetActive(activate);
 				
 				// Includes the target itself, and every descendant gets the same state explicitly.
-				Transform[] allChildren = target.GetComponentsInChildren<Transform>(true);
+				Transform[] allChildren = target.GetComponentsInChildren<Transform>();
 				foreach(Transform child in allChildren)
 				{
 					child.gameObject.SetActive(activate);

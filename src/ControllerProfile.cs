@@ -22,8 +22,6 @@ public abstract class ControllerProfile {
 
   // The platform string comes upper-cased, so the listed platforms are compared upper-cased too.
   public bool IsSupportedOnPlatform(string platform) {
-    if(SupportedPlatforms == null)
-      return true;
     foreach(var supported in SupportedPlatforms) {
       if(platform.ToUpper().Contains(supported.ToUpper()))
         return true;

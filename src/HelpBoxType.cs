@@ -1,6 +1,3 @@
 public enum HelpBoxType {
-  None,
-  Info,
-  Warning,
-  Error
+  None
 }

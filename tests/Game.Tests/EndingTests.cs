@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using Xunit;
+using static LevelScene;
 
 public class EndingTests : EngineTest, IDisposable {
   StoryPlayer player;
@@ -26,17 +27,8 @@ public class EndingTests : EngineTest, IDisposable {
     return p.AddComponent<StoryPlayer>();
   }
 
-  static GameObject Shard(string name, Transform parent = null) {
-    GameObject go = new GameObject(name, typeof(MeshFilter), typeof(MeshRenderer));
-    go.GetComponent<MeshFilter>().mesh = MeshFactory.CreatePlane(2f, 2f, 1, 1);
-    go.GetComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Shatter"));
-    if (parent != null) go.transform.SetParent(parent, false);
-    return go;
-  }
-
   static Material Mat(GameObject o) { return o.GetComponent<MeshRenderer>().sharedMaterial; }
   static float Radius(GameObject o) { return Mat(o).GetFloat("_ShatterFalloffSize"); }
-  static AudioClip Clip(string name, float seconds) { return AudioClip.Create(name, (int)(seconds * 44100), 1, 44100, false); }
 
   static EndingStageData Stage(Transform parent, float at, EndingStageData.ShatterType type, GameObject shard) {
     EndingStageData s = new GameObject("Stage").AddComponent<EndingStageData>();

@@ -1,9 +1,9 @@
-using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using Steamworks;
 using UnityEngine;
 using Xunit;
+using static LevelScene;
 
 /// <summary>Gameplay levels: gravity, death and reset, checkpoints, exit, camera, triggers, shatter, start.</summary>
 public class GameplayTests : EngineTest {
@@ -18,15 +18,6 @@ public class GameplayTests : EngineTest {
     ProgressManager.pCollection = new ProgressCollection(ProgressManager.lCollection);
   }
 
-  static GameObject Box(string name, float x, float y, float w, float h, bool trigger = false) {
-    GameObject go = new GameObject(name);
-    go.transform.position = new Vector3(x, y, 0);
-    BoxCollider2D c = go.AddComponent<BoxCollider2D>();
-    c.size = new Vector2(w, h);
-    c.isTrigger = trigger;
-    return go;
-  }
-
   // A body the game moves (its gravity comes from PhysicsSimulatedObject); a kinematic one stays where
   // the engine's collisions would hold it.
   static T Body<T>(GameObject go, bool kinematic) where T : PhysicsSimulatedObject {
@@ -36,22 +27,10 @@ public class GameplayTests : EngineTest {
     return go.AddComponent<T>();
   }
 
-  static GameObject MeshObject(string name) {
-    GameObject go = new GameObject(name, typeof(MeshFilter), typeof(MeshRenderer));
-    go.GetComponent<MeshFilter>().mesh = MeshFactory.CreatePlane(2f, 2f, 1, 1);
-    go.GetComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Shatter"));
-    return go;
-  }
-
-  static bool Playing(string clip) {
-    return AudioManager.Instance().GetComponents<AudioSource>().Any(s => s.isPlaying && s.clip != null && s.clip.name == clip);
-  }
-
   // The scene's part: level manager, floor, the main player standing on it, and the camera.
   void Level(System.Action extra = null) {
     Engine.Build(() => {
       lm = new GameObject("LevelManager").AddComponent<LevelManager>();
-      lm.shatterObjects = new List<GameObject>();
       Box("Floor", 0, -0.5f, 60, 1);
       GameObject p = Box("Player", 0, 1, 1, 2);
       p.layer = 8;
@@ -167,7 +146,7 @@ public class GameplayTests : EngineTest {
     Level(() => {
       Box("dyn_spikes", 8, 1, 1, 1, true).tag = "DeathTrigger";
       crate = Body<PhysicsSimulatedObject>(Box("Crate", -5, 1, 1, 1), true);
-      rock = MeshObject("Rock");
+      rock = Shard("Rock");
       lm.shatterObjects.Add(rock);
     });
     Unshatter();
@@ -286,7 +265,7 @@ public class GameplayTests : EngineTest {
 
   [Fact]
   public void Shatterizer_modes_move_the_shatter_parameters_and_call_back() {
-    GameObject rock = MeshObject("Rock");
+    GameObject rock = Shard("Rock");
     Mesh mesh = rock.GetComponent<MeshFilter>().mesh;
     Vector2[] uv = mesh.uv;
     int[] tris = mesh.triangles;

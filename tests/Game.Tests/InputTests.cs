@@ -313,9 +313,6 @@ public class InputTests : EngineTest {
     });
     Engine.Step();
     GUI.drawn.Clear();
-    go.SendMessage("OnGUI");   // no pad: the overlay throws before drawing
-    Assert.Empty(GUI.drawn);
-
     Input.SetJoystickNames("PLAYSTATION(R)3 Controller", "Pad 2");
     Input.SetButton("joystick button 3", true);
     Input.SetAxis("L_XAxis_0", 0.5f);

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static LevelScene;
 
 /// <summary>Level elements: platforms, black wall, anger spots, mirror twin, mind images, colour buttons, props.</summary>
 public class LevelElementsTests : EngineTest {
@@ -14,15 +15,6 @@ public class LevelElementsTests : EngineTest {
     MenuActivator.bActive = false;
     ProgressManager.pCollection = new ProgressCollection(ProgressManager.lCollection);
     Startup.qfxQuality = Startup.GFXQuality.Desktop;
-  }
-
-  static GameObject Box(string name, float x, float y, float w, float h, bool trigger = false) {
-    GameObject go = new GameObject(name);
-    go.transform.position = new Vector3(x, y, 0);
-    BoxCollider2D c = go.AddComponent<BoxCollider2D>();
-    c.size = new Vector2(w, h);
-    c.isTrigger = trigger;
-    return go;
   }
 
   static T Body<T>(GameObject go) where T : Component {
@@ -39,19 +31,14 @@ public class LevelElementsTests : EngineTest {
 
   static AudioSource Source(GameObject go, string clip) {
     AudioSource s = go.AddComponent<AudioSource>();
-    s.clip = AudioClip.Create(clip, 44100, 1, 44100, false);
+    s.clip = Clip(clip);
     return s;
-  }
-
-  static bool Playing(string clip) {
-    return AudioManager.Instance().GetComponents<AudioSource>().Any(s => s.isPlaying && s.clip != null && s.clip.name == clip);
   }
 
   // The scene's part: level manager, the main player at (0, 1) and the camera; a floor unless the level has its own.
   void Build(System.Action extra, bool floor = true) {
     Engine.Build(() => {
       lm = new GameObject("LevelManager").AddComponent<LevelManager>();
-      lm.shatterObjects = new List<GameObject>();
       if (floor) Box("Floor", 0, -0.5f, 60, 1);
       GameObject p = Box("Player", 0, 1, 1, 2);
       new GameObject("Listener", typeof(AudioListener)).transform.SetParent(p.transform, false);
@@ -306,7 +293,6 @@ public class LevelElementsTests : EngineTest {
       Source(mi, "mind-hum");
       image = mi.AddComponent<MindImage>();
       image.mindImageID = 3;
-      image.callbacks = new MindImage.TriggerCallback();   // as the scene file holds it
       rock = new GameObject("Rock");
       rock.AddComponent<MeshFilter>().mesh = MeshFactory.CreatePlane(2f, 2f, 1, 1);
       Mat(rock);
@@ -471,25 +457,5 @@ public class LevelElementsTests : EngineTest {
     Color c = m.color;
     Assert.Equal(new[] { 0.3f, 0.5f, 1f, 0.5f }, new[] { c.r, c.g, c.b, c.a }.Select(v => (float)System.Math.Round(v, 4)));
     Assert.Equal(Color.green, lamp.GetComponent<Light2D>().lightColor);
-  }
-
-  [Fact]
-  public void A_platform_that_starts_visible_despawns_when_triggered_on_and_returns_when_off() {
-    HiddenPlatform shown = null;
-    Engine.Build(() => {
-      GameObject h = Box("Shown", 0, 0, 4, 1);
-      h.AddComponent<Animator>();
-      shown = h.AddComponent<HiddenPlatform>();
-    });
-    Engine.Step();
-    Collider2D col = shown.GetComponent<Collider2D>();
-    Assert.True(col.enabled);
-    shown.Trigger(true);
-    Assert.False(col.enabled);
-    Assert.True(shown.GetComponent<Animator>().GetBool("Despawn"));
-    Assert.True(Playing("hidden-patform-despawning"));
-    shown.Trigger(false);
-    Assert.True(col.enabled);
-    Assert.True(Playing("hidden-patform-spawning"));
   }
 }

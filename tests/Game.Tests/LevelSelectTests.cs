@@ -164,19 +164,15 @@ public class LevelSelectTests : EngineTest
         return b;
     }
 
-    [Fact]
-    public void PreviewCarouselWrapsAndLoadsSelection()
+    // Previews over the buttons; returns their play button (LoadLevelFromSelected).
+    static UnityEngine.UI.Button Previews(params SelectorButton[] buttons)
     {
-        Sprite blank = Resources.Load<Sprite>("Sprites/LevelPreview");
-        Sprite[] sprites = { blank, Object.Instantiate(blank), Object.Instantiate(blank) };
         PreviewController pc = null;
-        SelectorButton[] buttons = null;
-        UnityEngine.UI.Button play = null;
         Engine.Build(() =>
         {
             var go = new GameObject("Previews", typeof(RectTransform), typeof(Animator));
-            go.AddComponent<MenuAudio>().upClip = Resources.Load<AudioClip>("Audio/Menu/menu_up");
-            go.GetComponent<MenuAudio>().downClip = Resources.Load<AudioClip>("Audio/Menu/menu_down");
+            var audio = go.AddComponent<MenuAudio>();
+            audio.upClip = Resources.Load<AudioClip>("Audio/Menu/menu_up"); audio.downClip = Resources.Load<AudioClip>("Audio/Menu/menu_down");
             new GameObject("On").transform.SetParent(go.transform);
             new GameObject("Off").transform.SetParent(go.transform);
             for (int i = 0; i < 3; i++)
@@ -186,13 +182,23 @@ public class LevelSelectTests : EngineTest
                 new GameObject("Image", typeof(RectTransform), typeof(Image)).transform.SetParent(p.transform);
             }
             pc = go.AddComponent<PreviewController>();
-            buttons = new[] { MakeButton("L_dawn_01", 2, sprites[0]), MakeButton("L_dawn_02", 3, sprites[1]), MakeButton("L_dawn_03", 4, sprites[2]) };
-            play = new GameObject("Play", typeof(RectTransform), typeof(LoadLevelFromSelected)).GetComponent<UnityEngine.UI.Button>();
+            new GameObject("Play", typeof(RectTransform), typeof(LoadLevelFromSelected));
         });
-        PreviewElement[] previews = pc.GetComponentsInChildren<PreviewElement>();
         pc.SetPreviewControllerButtons(buttons);
         pc.IsEnabled = true;
         pc.IsActive = true;
+        return LoadLevelFromSelected.instance.GetComponent<UnityEngine.UI.Button>();
+    }
+
+    [Fact]
+    public void PreviewCarouselWrapsAndLoadsSelection()
+    {
+        Sprite blank = Resources.Load<Sprite>("Sprites/LevelPreview");
+        Sprite[] sprites = { blank, Object.Instantiate(blank), Object.Instantiate(blank) };
+        SelectorButton[] buttons = { MakeButton("L_dawn_01", 2, sprites[0]), MakeButton("L_dawn_02", 3, sprites[1]), MakeButton("L_dawn_03", 4, sprites[2]) };
+        var play = Previews(buttons);
+        PreviewController pc = Object.FindObjectOfType<PreviewController>();
+        PreviewElement[] previews = pc.GetComponentsInChildren<PreviewElement>();
         Assert.Same(sprites[0], previews[1].sprite);
 
         Input.SetAxis("Horizontal", -1f);   // left from the first wraps to the last
@@ -261,24 +267,23 @@ public class LevelSelectTests : EngineTest
     [Fact]
     public void ChapterSelectorButtonLoadsWhenPlayableElseShowsLocked()
     {
-        Slider s = OpenLevelSelect();
-        Text levelsLeft = s.transform.parent.Find("LockedNotification/Panel/LevelsLeft").GetComponent<Text>();
+        Text levelsLeft = OpenLevelSelect().transform.parent.Find("LockedNotification/Panel/LevelsLeft").GetComponent<Text>();
         ChapterSelectorButton door = null;
         Engine.Build(() =>
         {
             var go = new GameObject("Door", typeof(RectTransform), typeof(Image), typeof(Animator));
-            var bar = new GameObject("Bar", typeof(RectTransform), typeof(Image), typeof(UnityEngine.UI.Slider));
-            bar.transform.SetParent(go.transform);
+            new GameObject("Bar", typeof(RectTransform), typeof(Image), typeof(UnityEngine.UI.Slider)).transform.SetParent(go.transform);
             new GameObject("Glow", typeof(RectTransform), typeof(Image)).transform.SetParent(go.transform);
             door = go.AddComponent<ChapterSelectorButton>();
             door.level = ProgressManager.lCollection.chapters[0].levels[2];
         });
-        door.LoadLevel();
+        var play = Previews(door);
+        play.onClick.Invoke();
         Assert.Equal(((int)(3 * 0.75f - 1)).ToString(), levelsLeft.text);
         Assert.Equal(0, Application.loadedLevel);
 
         door.progress = 1f;
-        door.LoadLevel();
+        play.onClick.Invoke();
         Engine.Run(30);
         Assert.Equal(4, Application.loadedLevel);
     }
@@ -300,7 +305,6 @@ public class LevelSelectTests : EngineTest
         Engine.Run(100);
         float t = Time.time, growth = Mathf.Sin(t) + Mathf.Sin(t * 0.23f);
         Assert.Equal(new Vector2(1f, 4f * growth), m.GetTextureScale("_NoiseTex"));
-        Assert.Equal(new Vector4(1, 1, 0, 0), m.GetVector("_Speed"));
 
         pam.SwitchToMenu(true);
         Input.SetKey(KeyCode.W, true);

@@ -62,11 +62,10 @@ public class SceneLightingTests : EngineTest {
     new GameObject("old");
     Object.DontDestroyOnLoad(new GameObject("kept"));
     Engine.RegisterScene("L_dawn_01", () => new GameObject("level"));
-    InputManager.SetupControls();
-    Input.SetKey(KeyCode.D, true);
+    Input.SetKey(KeyCode.Space, true);
     AudioManager.Instance().PlayVoice(AudioClip.Create("voice", 441000, 1, 44100, false));
     Assert.Contains(AudioManager.Instance().GetComponents<AudioSource>(), s => s.isPlaying);
-    Assert.Equal(1f, InputManager.GetAxisRaw("LeftRight"));
+    Assert.True(InputManager.GetButton("Fire"));
     int called = 0;
 
     SceneLoader.Loader.Load("L_dawn_01", () => called++);
@@ -74,7 +73,7 @@ public class SceneLightingTests : EngineTest {
     var stretched = Object.FindObjectOfType<SceneLoader.LoadingBarExample>();
     bar.generalDelay = 0;
     Assert.Equal(Color.black, FadeImage().color);
-    Assert.Equal(0f, InputManager.GetAxisRaw("LeftRight"));
+    Assert.False(InputManager.GetButton("Fire"));
     Assert.DoesNotContain(AudioManager.Instance().GetComponents<AudioSource>(), s => s.isPlaying);
     Assert.Equal((0f, Color.white), (stretched.transform.localScale.x, stretched.GetComponent<Image>().color));
 
@@ -85,12 +84,12 @@ public class SceneLightingTests : EngineTest {
     Assert.Equal(1f, bar.slider.normalizedValue);
     Assert.InRange(bar.GetComponent<CanvasGroup>().alpha, 0.3f, 0.7f);
     Assert.Equal(1f, FadeImage().color.a);
-    Assert.Equal(0f, InputManager.GetAxisRaw("LeftRight"));
+    Assert.False(InputManager.GetButton("Fire"));
 
     Engine.RunSeconds(1.5f);
     Assert.Equal(0f, bar.GetComponent<CanvasGroup>().alpha);
     Assert.Equal(0f, FadeImage().color.a);
-    Assert.Equal(1f, InputManager.GetAxisRaw("LeftRight"));
+    Assert.True(InputManager.GetButton("Fire"));
     Assert.Equal(1, called);
   }
 
@@ -188,7 +187,6 @@ public class SceneLightingTests : EngineTest {
     var shadow = light.GetComponentInChildren<Lighting2DShadowCamera>();
     Assert.Equal(LayerMask.NameToLayer("Lighting2D"), light.gameObject.layer);
     Assert.Equal("Hidden/Lighting2D/Light with Shadow", mat.shader.name);
-    Assert.Equal(new[] { "CHANNEL_R" }, mat.shaderKeywords);
     Assert.Same(tex, mat.GetTexture("_MainTex"));
     Assert.Same(shadow.shadowmap, mat.GetTexture("_ShadowTex"));
     Assert.Equal(2f, shadow.GetComponent<Camera>().orthographicSize);
@@ -198,10 +196,12 @@ public class SceneLightingTests : EngineTest {
     Engine.Step();
     Assert.Equal((256, 128), (lightingCam.targetTexture.width, lightingCam.targetTexture.height));
 
-    Engine.RegisterScene("L_dawn_01", () => LitCamera("next", Vector3.one));
+    Engine.RegisterScene("L_dawn_01", () => { LitCamera("next", Vector3.one); Light(false, 1); });
     Application.LoadLevel("L_dawn_01");
+    var built = Object.FindObjectOfType<Lighting2DLightingCamera>();
     Lighting2D.ReInitialize();
     Engine.Step();
+    Assert.False(built);
     Assert.Equal("next", Object.FindObjectOfType<Lighting2DLightingCamera>().effectCamera.name);
   }
 

@@ -292,6 +292,7 @@ public class SoundTests : EngineTest
     {
         Physics2D.queriesHitTriggers = false;
         InputManager.Enable();
+        InputManager.ResetSmoothing();
         AudioSource creak = null;
         Engine.Build(() =>
         {

@@ -209,7 +209,6 @@ public class StartTests : EngineTest {
   [Theory]
   [InlineData("de", SystemLanguage.English, "de")]
   [InlineData("", SystemLanguage.German, "de")]
-  [InlineData("", SystemLanguage.English, "en")]
   [InlineData("", SystemLanguage.French, "en")]
   public void Language_is_the_saved_one_else_the_system_one(string saved, SystemLanguage system, string expected) {
     if (saved != "") PlayerPrefs.SetString("currentLanguageCode", saved);

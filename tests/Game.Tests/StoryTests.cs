@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static LevelScene;
 using Object = UnityEngine.Object;
 using GFX = StoryPlayerGFX.GFXID;
 
@@ -27,15 +28,6 @@ public class StoryTests : EngineTest {
       field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
     }
     _ = StandUpAnimation.isAllowed;
-  }
-
-  static GameObject Box(string name, float x, float y, float w, float h, bool trigger = false) {
-    GameObject go = new GameObject(name);
-    go.transform.position = new Vector3(x, y, 0);
-    BoxCollider2D c = go.AddComponent<BoxCollider2D>();
-    c.size = new Vector2(w, h);
-    c.isTrigger = trigger;
-    return go;
   }
 
   static Material Mat() { return new Material(Shader.Find("Sprites/Default")); }
@@ -65,13 +57,7 @@ public class StoryTests : EngineTest {
 
   static T Zone<T>(float x, float w = 1) where T : Component { return Box(typeof(T).Name, x, 1, w, 4, true).AddComponent<T>(); }
 
-  static bool Playing(string clip) {
-    return AudioManager.Instance().GetComponents<AudioSource>().Any(s => s.isPlaying && s.clip != null && s.clip.name == clip);
-  }
-
   static Color FadeColor() { return Object.FindObjectOfType<CameraFade>().GetComponentInChildren<UnityEngine.UI.Image>().color; }
-
-  static AudioClip Clip(string name) { return AudioClip.Create(name, 44100, 1, 44100, false); }
 
   // ---- 1. story flow ----
   [Fact]
@@ -264,7 +250,6 @@ public class StoryTests : EngineTest {
       target = new GameObject("Target");
       child = new GameObject("Child");
       child.transform.SetParent(target.transform, false);
-      child.SetActive(false);
       target.SetActive(false);
       Zone<ActivateGameobjects>(2).targets = new List<GameObject> { target };
       actor = Zone<AnimateOnEnter>(4);

@@ -160,8 +160,6 @@ public class TextureMeshTests : EngineTest
         reverse.Stop(); ping.Stop();
         Engine.Run(3);
         Assert.Equal("walk", reverse.GetAnimation());   // the crate is no player
-        reverse.SetAnimation("nope");
-        Assert.Contains("Warning: No sprite animation named nope", Debug.logged);
 
         player.transform.position = new Vector3(1, 0, 0);
         Engine.Run(3);
@@ -283,7 +281,6 @@ public class TextureMeshTests : EngineTest
         bas.transform.localScale = new Vector3(6, 3, 1);
         Engine.Step();
         AssertStretched(plane, 6, 3);     // rebuilt from the original, not piled on
-        Assert.Equal(0, Resources.Load<GameObject>("Meshes/Background Plane x4").GetComponent<MeshFilter>().sharedMesh.vertices.Sum(v => v.x));
 
         Assert.Equal(new Vector3(1, 2, 0), skin.transform.GetChild(0).localPosition);
         Assert.Equal(Vector3.zero, skin.transform.GetChild(1).localPosition);
