@@ -103,11 +103,7 @@ namespace UnityEngine
         {
             int mark = destroyQueue.Count;
             Instantiating(build);
-            foreach (var item in destroyQueue.Skip(mark).Where(i => float.IsNegativeInfinity(i.Value)).ToArray())
-            {
-                destroyQueue.Remove(item);
-                if (item.Key) DestroyNow(item.Key);
-            }
+            ProcessDestroyQueue(mark, float.NegativeInfinity);
         }
 
         internal static void Instantiating(Action build)
@@ -158,7 +154,7 @@ namespace UnityEngine
             ParticleSystem.Advance(Time.deltaTime);
             ForEachBehaviour(mb => Send(mb, "LateUpdate"));
             RunCoroutines(c => c is WaitForEndOfFrame);
-            ProcessDestroyQueue();
+            ProcessDestroyQueue(0, Time.time);
         }
 
         /// <summary>Destroys every object and resets the stand-in's static state (for tests and the host).</summary>
@@ -370,11 +366,12 @@ namespace UnityEngine
 
         // ---- destruction ----
         internal static void ScheduleDestroy(Object obj, float t) { destroyQueue.Add(new KeyValuePair<Object, float>(obj, t <= 0f ? float.NegativeInfinity : Time.time + t)); }
-        static void ProcessDestroyQueue()
+        // Destroys the queued objects from index `from` on whose time has come by `upTo`.
+        static void ProcessDestroyQueue(int from, float upTo)
         {
-            foreach (var item in destroyQueue.ToArray())
+            foreach (var item in destroyQueue.Skip(from).ToArray())
             {
-                if (item.Value > Time.time + 1e-5f) continue;
+                if (item.Value > upTo + 1e-5f) continue;
                 destroyQueue.Remove(item);
                 if (item.Key) DestroyNow(item.Key);
             }
