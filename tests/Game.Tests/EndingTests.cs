@@ -16,17 +16,6 @@ public class EndingTests : EngineTest, IDisposable {
     InputManager.Enable();
   }
 
-  // The story player as a scene holds it: its puppet (animator) comes from StoryPlayerGFX.
-  static StoryPlayer Story(float x) {
-    GameObject puppet = new GameObject("Puppet", typeof(Animator), typeof(Puppet2D_GlobalControl));
-    puppet.SetActive(false);
-    GameObject p = new GameObject("StoryPlayer", typeof(BoxCollider2D), typeof(AudioListener));
-    p.layer = LayerMask.NameToLayer("Player");
-    p.transform.position = new Vector3(x, 1, 0);
-    p.AddComponent<StoryPlayerGFX>().playerGFX.Add(new StoryPlayerGFX.PlayerGFX { id = StoryPlayerGFX.GFXID.Default, puppet = puppet });
-    return p.AddComponent<StoryPlayer>();
-  }
-
   static Material Mat(GameObject o) { return o.GetComponent<MeshRenderer>().sharedMaterial; }
   static float Radius(GameObject o) { return Mat(o).GetFloat("_ShatterFalloffSize"); }
 

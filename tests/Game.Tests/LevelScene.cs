@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using UnityEngine;
 
@@ -25,5 +26,16 @@ static class LevelScene {
 
   public static bool Playing(string clip) {
     return AudioManager.Instance().GetComponents<AudioSource>().Any(s => s.isPlaying && s.clip != null && s.clip.name == clip);
+  }
+
+  // The story player as a scene holds it: its puppet (animator, and the parts asked for) comes from StoryPlayerGFX.
+  public static StoryPlayer Story(float x, params Type[] puppetParts) {
+    GameObject puppet = new GameObject("Puppet", new[] { typeof(Animator), typeof(Puppet2D_GlobalControl) }.Concat(puppetParts).ToArray());
+    puppet.SetActive(false);
+    GameObject p = new GameObject("StoryPlayer", typeof(BoxCollider2D), typeof(AudioListener));
+    p.layer = LayerMask.NameToLayer("Player");
+    p.transform.position = new Vector3(x, 1, 0);
+    p.AddComponent<StoryPlayerGFX>().playerGFX.Add(new StoryPlayerGFX.PlayerGFX { id = StoryPlayerGFX.GFXID.Default, puppet = puppet });
+    return p.AddComponent<StoryPlayer>();
   }
 }

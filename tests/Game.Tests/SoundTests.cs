@@ -1,6 +1,7 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static LevelScene;
 
 public class SoundTests : EngineTest
 {
@@ -239,18 +240,6 @@ public class SoundTests : EngineTest
         Assert.Contains(door.GetComponent<AudioSource>().oneShots.Single(), new[] { a, b });
     }
 
-    // The story player as a scene holds it: its puppet (animator, footstep events) comes from StoryPlayerGFX.
-    static StoryPlayer Story(float x)
-    {
-        GameObject puppet = new GameObject("Puppet", typeof(Animator), typeof(Puppet2D_GlobalControl), typeof(PlayerSoundEvents));
-        puppet.SetActive(false);
-        GameObject p = new GameObject("StoryPlayer", typeof(BoxCollider2D), typeof(AudioListener));
-        p.layer = LayerMask.NameToLayer("Player");
-        p.transform.position = new Vector3(x, 1, 0);
-        p.AddComponent<StoryPlayerGFX>().playerGFX.Add(new StoryPlayerGFX.PlayerGFX { id = StoryPlayerGFX.GFXID.Default, puppet = puppet });
-        return p.AddComponent<StoryPlayer>();
-    }
-
     static T Zone<T>(float x, float width) where T : Component
     {
         GameObject z = new GameObject(typeof(T).Name, typeof(BoxCollider2D));
@@ -269,7 +258,7 @@ public class SoundTests : EngineTest
         ChangeMusic change = null;
         Engine.Build(() =>
         {
-            p = Story(0);
+            p = Story(0, typeof(PlayerSoundEvents));
             Zone<MusicZone>(10, 2).musicClip = drift;
             change = Zone<ChangeMusic>(20, 2);
             change.musicClip = dusk;
@@ -296,7 +285,7 @@ public class SoundTests : EngineTest
         AudioSource creak = null;
         Engine.Build(() =>
         {
-            Story(0);
+            Story(0, typeof(PlayerSoundEvents));
             PlaySoundByPosition s = Zone<PlaySoundByPosition>(4, 4);
             creak = s.gameObject.AddComponent<AudioSource>();
             creak.clip = Clip("Audio/Music/Dawn");
@@ -328,7 +317,7 @@ public class SoundTests : EngineTest
         StoryPlayer p = null;
         Engine.Build(() =>
         {
-            p = Story(0);
+            p = Story(0, typeof(PlayerSoundEvents));
             ChangePlayerSound c = Zone<ChangePlayerSound>(10, 4);
             c.GetComponent<BoxCollider2D>().isTrigger = true;
             c.newSound = PlayerSoundEvents.Stepsound.player_step_snow;
