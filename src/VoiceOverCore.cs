@@ -15,11 +15,11 @@ public static class VoiceOverCore
         return AudioManager.Instance().LoadClip("VoiceOver/" + clipName);
     }
 
-    /// A null clip (no file for this line) plays nothing.
+    /// A null clip (no file for this line) plays nothing and leaves the current line's length.
     public static void Play(string clipName, AudioClip clip)
     {
-        currentClip = clip;
         if (clip == null) return;
+        currentClip = clip;
         AudioManager.Instance().PlayVoice(clip);
     }
 

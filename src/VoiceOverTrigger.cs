@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Plays the level's voice-over line "<scene>_<localClipID>" the first time the player enters this
+/// Plays the level's voice-over line "<scene>_<localClipID>" the first time the player or its mirror twin enters this
 /// object's trigger.
 /// </summary>
 public class VoiceOverTrigger : MonoBehaviour
@@ -18,7 +18,7 @@ public class VoiceOverTrigger : MonoBehaviour
 
     void OnTriggerEnter2D(Collider2D other)
     {
-        if (played || !other.GetComponent<MainPlayer>()) return;
+        if (played || !(other.GetComponent<MainPlayer>() || other.GetComponent<MirrorPlayer>())) return;
         played = true;
         VoiceOverCore.Play(Application.loadedLevelName + "_" + localClipID, clip);
     }

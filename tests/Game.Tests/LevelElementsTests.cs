@@ -283,10 +283,12 @@ public class LevelElementsTests : EngineTest {
   }
 
   [Fact]
-  public void Entering_a_mind_image_plays_it_widens_its_shatter_and_opening_and_counts_achievements() {
+  public void The_twin_entering_a_mind_image_plays_it_and_its_line_widens_its_shatter_and_counts_achievements() {
     MindImage image = null;
+    MirrorPlayer mirror = null;
     GameObject rock = null, plane = null;
     Scene("L_drift_02", () => {
+      mirror = WithPuppet<MirrorPlayer>(Box("Mirror", -10, 1, 1, 2));
       GameObject mi = new GameObject("MindImage");
       mi.transform.position = new Vector3(10, 1, 0);
       mi.AddComponent<CircleCollider2D>();
@@ -301,7 +303,7 @@ public class LevelElementsTests : EngineTest {
       Mat(plane);
       image.backgroundPlanes.Add(plane.AddComponent<BackgroundPlane>());
     });
-    player.transform.position = new Vector3(10, 1, 0);
+    mirror.transform.position = new Vector3(10, 1, 0);
     Engine.Step();
     Assert.True(Playing("mindimage"));
     Assert.True(Playing("L_drift_02_mind"));
@@ -315,6 +317,8 @@ public class LevelElementsTests : EngineTest {
     Assert.Equal(new Vector4(10, 1, 0, 0), bg.GetVector("_MindImagePos"));
     Assert.Equal(0.4875f, rock.GetComponent<Renderer>().sharedMaterial.GetFloat("_ShatterFalloffSize"), 4);
     Assert.True(image.GetComponent<AudioSource>().volume > 0f);
+    Engine.Run(25);   // the level's start line (no file here) comes at 1.5 s: the line's length stays
+    Assert.Equal(3f, VoiceOverCore.GetCurrentClipLength());
   }
 
   [Fact]

@@ -5,8 +5,6 @@ using static LevelScene;
 
 public class SoundTests : EngineTest
 {
-    public SoundTests() { VoiceOverCore.Play(null, null); }
-
     static AudioSource[] Sources() { return AudioManager.Instance().GetComponents<AudioSource>(); }
     static AudioSource[] Sources3D() { return AudioManager.Instance().GetComponentsInChildren<AudioSource>().Where(s => s.spatialBlend == 1f).ToArray(); }
     static string[] Playing() { return Sources().Concat(Sources3D()).Where(s => s.isPlaying).Select(s => s.clip.name).ToArray(); }
@@ -120,8 +118,6 @@ public class SoundTests : EngineTest
         Assert.False(voice.isPlaying);   // the 3 s line has ended
 
         Assert.Null(VoiceOverCore.LoadVoiceFile("L_dawn_02_exit", false));
-        VoiceOverCore.Play("L_dawn_02_exit", null);
-        Assert.Equal(0f, VoiceOverCore.GetCurrentClipLength());
     }
 
     [Fact]
