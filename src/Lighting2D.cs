@@ -81,6 +81,7 @@ public class Lighting2D
 	{
 		foreach (GameObject go in lightingCamera)
 		{
+			if (go == null) continue;
 			Camera cam = go.GetComponent<Camera>();
 			if (cam.targetTexture != null) cam.targetTexture.Release();
 			GameObject.Destroy(go);

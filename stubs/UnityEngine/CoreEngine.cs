@@ -153,6 +153,9 @@ namespace UnityEngine
             AudioSource.Advance(Time.deltaTime);
             ParticleSystem.Advance(Time.deltaTime);
             ForEachBehaviour(mb => Send(mb, "LateUpdate"));
+            Render();
+            GUI.drawn.Clear();
+            ForEachBehaviour(mb => Send(mb, "OnGUI"));
             RunCoroutines(c => c is WaitForEndOfFrame);
             ProcessDestroyQueue(0, Time.time);
         }
@@ -172,7 +175,7 @@ namespace UnityEngine
             Application.systemLanguage = SystemLanguage.English;
             Application.isEditor = false; Application.isPlaying = true;
             Resources.ClearCache();
-            Input.Reset(); PlayerPrefs.Reset(); Screen.Reset(); Debug.Reset(); Physics2D.Reset();
+            Input.Reset(); PlayerPrefs.Reset(); Screen.Reset(); Debug.Reset(); Physics2D.Reset(); GUI.drawn.Clear();
         }
 
         /// <summary>Stand-in: the application loses or regains focus / is paused, as the OS would tell Unity.</summary>
@@ -292,12 +295,41 @@ namespace UnityEngine
                 Send(c, "Start");
             }
         }
-        static void ForEachBehaviour(Action<MonoBehaviour> action)
+        // The behaviours of every object, or of `on` alone.
+        static void ForEachBehaviour(Action<MonoBehaviour> action, GameObject on = null)
         {
-            foreach (var c in Object.AllComponents().ToArray())
+            foreach (var c in (on != null ? on.components : Object.AllComponents()).ToArray())
             {
                 var mb = c as MonoBehaviour;
                 if (mb != null && !mb.destroyed && mb.started && mb.isActiveAndEnabled) action(mb);
+            }
+        }
+
+        // Each enabled camera in depth order, as Camera.current, sends its own behaviours the render messages. The
+        // picture takes the camera's pixel size once it is culled; its image effects chain as Unity's: the first
+        // gets the picture, each one's dest is the next one's src, the last writes to the camera's targetTexture
+        // (null: the screen). Nothing is drawn.
+        static void Render()
+        {
+            foreach (var cam in Object.AllComponents().OfType<Camera>().OrderBy(c => c.depth).ToArray())
+            {
+                if (cam.destroyed || !cam.isActiveAndEnabled) continue;
+                var go = cam.gameObject;
+                Camera.current = cam;
+                ForEachBehaviour(mb => Send(mb, "OnPreCull"), go);
+                int w = cam.pixelWidth, h = cam.pixelHeight;
+                ForEachBehaviour(mb => Send(mb, "OnPreRender"), go);
+                ForEachBehaviour(mb => Send(mb, "OnPostRender"), go);
+                var effects = new List<MonoBehaviour>();
+                ForEachBehaviour(mb => { if (FindMethod(mb.GetType(), "OnRenderImage", 2) != null) effects.Add(mb); }, go);
+                RenderTexture src = RenderTexture.GetTemporary(w, h);
+                for (int i = 0; i < effects.Count; i++)
+                {
+                    RenderTexture dest = i == effects.Count - 1 ? cam.targetTexture : RenderTexture.GetTemporary(w, h);
+                    Call(effects[i], FindMethod(effects[i].GetType(), "OnRenderImage", 2), new object[] { src, dest });
+                    src = dest;
+                }
+                Camera.current = null;
             }
         }
         static void RunInvokes()
@@ -433,13 +465,17 @@ namespace UnityEngine
             if (m != null) args = new[] { arg };
             else m = FindMethod(c.GetType(), name, 0);
             if (m == null) return false;
+            Call(c, m, args);
+            return true;
+        }
+        static void Call(Component c, MethodInfo m, object[] args)
+        {
             try
             {
                 var result = m.Invoke(c, args);
                 if (result is IEnumerator && c is MonoBehaviour) ((MonoBehaviour)c).StartCoroutine((IEnumerator)result);
             }
             catch (TargetInvocationException e) { Report(e.InnerException); }
-            return true;
         }
         internal static void Report(Exception e)
         {

@@ -151,7 +151,7 @@ namespace UnityEngine
 
     public class GUI
     {
-        // Stand-in only: every label drawn, in order.
+        // Stand-in only: every label drawn in this frame's GUI pass, in order.
         public static readonly List<string> drawn = new List<string>();
         public static void Label(Rect position, string text) { drawn.Add(text); }
         public static void DrawTexture(Rect position, Texture image) { }

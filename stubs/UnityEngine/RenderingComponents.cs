@@ -44,7 +44,7 @@ namespace UnityEngine
                 return null;
             }
         }
-        // Only set while a camera renders in Unity; nothing renders here.
+        // Set while the frame loop sends this camera's render messages, else null.
         public static Camera current { get; internal set; }
 
         // position.z is the distance in front of the camera; orthographic uses orthographicSize,

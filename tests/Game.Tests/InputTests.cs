@@ -306,17 +306,16 @@ public class InputTests : EngineTest {
   public void Debug_tools_log_pad_state_and_joystick_names() {
     GameObject go = null;
     TestControllerType tester = null;
+    Input.SetJoystickNames("PLAYSTATION(R)3 Controller", "Pad 2");
+    Input.SetButton("joystick button 3", true);
+    Input.SetAxis("L_XAxis_0", 0.5f);
     Engine.Build(() => {
       go = new GameObject("debug");
       go.AddComponent<GetPS3Mapping>();
       tester = go.AddComponent<TestControllerType>();
     });
-    Engine.Step();
-    GUI.drawn.Clear();
-    Input.SetJoystickNames("PLAYSTATION(R)3 Controller", "Pad 2");
-    Input.SetButton("joystick button 3", true);
-    Input.SetAxis("L_XAxis_0", 0.5f);
-    go.SendMessage("OnGUI");
+    Engine.Run(2);
+    Assert.Equal(19, GUI.drawn.Count);                 // this frame's overlay only
     Assert.Equal("Active Joystick: PLAYSTATION(R)3 Controller.", GUI.drawn[0]);
     Assert.Equal("Joy button 0 off: Select", GUI.drawn[1]);
     Assert.Equal("Joy button 3 on: Start", GUI.drawn[4]);

@@ -26,7 +26,6 @@ public class SceneLightingTests : EngineTest {
   }
 
   static object Field(object o, string name) { return o.GetType().GetField(name, Any).GetValue(o); }
-  static void Call(object o, string name, params object[] args) { o.GetType().GetMethod(name, Any).Invoke(o, args); }
   static Image FadeImage() { return Object.FindObjectOfType<CameraFade>().GetComponentInChildren<Image>(); }
 
   static Camera LitCamera(string name, Vector3 position) {
@@ -311,7 +310,7 @@ public class SceneLightingTests : EngineTest {
   }
 
   [Fact]
-  public void Upsamplers_size_their_targets_and_combine_the_lightmap_when_rendered() {
+  public void Upsamplers_size_their_targets_and_combine_the_lightmap_as_frames_render() {
     ScreenUpsampler.upsampleFactor = 2;
     Lighting2D.Initialize();
     ScreenUpsampler screen = null; Upsampler upsampler = null;
@@ -330,21 +329,38 @@ public class SceneLightingTests : EngineTest {
     var combine = (Material)Field(screen, "mtlCombine");
     Assert.Equal(new[] { "MASK_ON" }, combine.shaderKeywords);
     Assert.Same(Lighting2D.GetLightmap(), combine.GetTexture("_MainTex2"));
-    Call(screen, "OnRenderImage", new RenderTexture(1920, 1080, 0), new RenderTexture(1920, 1080, 0));
     Assert.Equal(new Vector4(0.5f * (1f / 960), 0.5f * (1f / 540)), ((Material)Field(screen, "mtlUpsample")).GetVector("_XY"));
     Assert.Equal(Color.red, combine.GetColor("_Color"));
     Assert.Equal(new Vector4(0.25f, 0, 0.5f, 1), combine.GetVector("_LightmapOffset"));
 
-    Camera cam2 = upsampler.GetComponent<Camera>();
-    typeof(Camera).GetProperty("current").SetValue(null, cam2);
-    Call(upsampler, "OnPreCull");
-    Assert.Equal(new Rect(0.25f, 0.25f, 0.25f, 0.25f), cam2.rect);
-    Call(upsampler, "OnPreRender");
-    Assert.Equal(new Rect(0.5f, 0.5f, 0.5f, 0.5f), cam2.rect);
-    Call(upsampler, "OnRenderImage", new RenderTexture(640, 360, 0), new RenderTexture(1920, 1080, 0));
+    // Culled at half its rect (a 480x270 picture), rendered at its own rect again.
+    Assert.Equal(new Rect(0.5f, 0.5f, 0.5f, 0.5f), upsampler.GetComponent<Camera>().rect);
     var full = (RenderTexture)Field(upsampler, "rtFull");
     Assert.Equal((1920, 1080), (full.width, full.height));
-    Assert.Equal(new Vector4(0.5f * (1f / 640), 0.5f * (1f / 360)), ((Material)Field(upsampler, "mtlUpscale")).GetVector("_XY"));
-    typeof(Camera).GetProperty("current").SetValue(null, null);
+    Assert.Equal(new Vector4(0.5f * (1f / 480), 0.5f * (1f / 270)), ((Material)Field(upsampler, "mtlUpscale")).GetVector("_XY"));
+  }
+
+  [Fact]
+  public void Lit_camera_combines_the_lightmap_into_its_picture_each_frame() {
+    Camera cam = null;
+    Engine.Build(() => { cam = LitCamera("cam", Vector3.zero); Light(false, 1); });
+    cam.rect = new Rect(0.5f, 0, 0.5f, 1);
+    var effect = cam.GetComponent<Lighting2DApplyLightingToCamera>();
+    effect.color = Color.red; effect.blackWhiteFader = 0.5f;
+    Engine.Step();
+    var combine = (Material)Field(effect, "mtlCombine");
+    Assert.Same(Lighting2D.GetLightmap(), combine.GetTexture("_MainTex2"));
+    Assert.Equal((Color.red, 0.5f, new Vector4(1, 0, 0.5f, 1)), (combine.GetColor("_Color"), combine.GetFloat("_BwFader"), combine.GetVector("_LightmapOffset")));
+  }
+
+  [Fact]
+  public void Load_from_a_lit_level_into_an_unlit_one_fades_back_in_with_input_on() {
+    Engine.Build(() => { LitCamera("cam", Vector3.zero); Light(false, 1); });
+    Engine.Step();
+    Engine.RegisterScene("L_dawn_01", () => new GameObject("level"));
+    Input.SetKey(KeyCode.Space, true);
+    SceneLoader.Loader.Load(2, Lighting2D.ReInitialize);
+    Engine.RunSeconds(2f);
+    Assert.Equal((2, 0f, true), (Application.loadedLevel, FadeImage().color.a, InputManager.GetButton("Fire")));
   }
 }

@@ -296,8 +296,8 @@ public class TextureMeshTests : EngineTest
         Assert.Equal(new object[] { rr.sharedMaterial, "Rock", new Vector3(2, 3, 1), Quaternion.Euler(0, 0, 90) },
                      new object[] { store.material, store.meshName, store.localScale, store.localRotation });
 
-        GUI.drawn.Clear();
-        new GameObject("demo").AddComponent<Demo2>().SendMessage("OnGUI");
+        new GameObject("demo").AddComponent<Demo2>();
+        Engine.Step();
         Assert.Equal(new[] { "Hello scene 2" }, GUI.drawn);
     }
 
