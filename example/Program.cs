@@ -1,7 +1,6 @@
 // The host's part of the start (the engine's): Unity loads scene 0 of the build and calls Startup.Start().
 // Usage: dotnet run --project example [data folder] [frames]
 using System;
-using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 
@@ -13,21 +12,10 @@ public static class Program {
 
     // Scene 0, the boot scene: a GameObject with Startup.
     Engine.RegisterScene("S_boot", () => new GameObject("Startup").AddComponent<Startup>());
-    // The first level, so that playing it records it as last played: the level manager, a floor,
-    // the player standing on it and the camera.
-    Engine.RegisterScene(ProgressManager.lCollection.chapters[0].levels[0].name, () => {
-      new GameObject("LevelManager").AddComponent<LevelManager>().shatterObjects = new List<GameObject>();
-      new GameObject("Floor", typeof(BoxCollider2D)).transform.localScale = new Vector3(60, 1, 1);
-      GameObject player = new GameObject("Player", typeof(BoxCollider2D), typeof(Rigidbody2D));
-      player.layer = LayerMask.NameToLayer("Player");
-      player.transform.position = new Vector3(0, 1.5f, 0);
-      player.GetComponent<BoxCollider2D>().size = new Vector2(1, 2);
-      player.GetComponent<Rigidbody2D>().isKinematic = true;
-      new GameObject("Listener", typeof(AudioListener)).transform.SetParent(player.transform, false);
-      new GameObject("Puppet", typeof(Animator)).transform.SetParent(player.transform, false);
-      player.AddComponent<MainPlayer>();
-      new GameObject("Camera", typeof(Camera)).AddComponent<CameraController>().GetComponent<Camera>().orthographic = true;
-    });
+    // The first scene of the first chapter, the intro story scene: its StoryManager records it as
+    // last played when it starts.
+    Engine.RegisterScene(ProgressManager.lCollection.chapters[0].levels[0].name,
+      () => new GameObject("StoryManager").AddComponent<StoryManager>());
     Engine.LoadScene(0);
     Engine.Run(frames);
 

@@ -48,26 +48,27 @@ public class LevelSelectTests : EngineTest
     [Fact]
     public void CarouselIsBuiltFromCollectionAndProgress()
     {
-        ProgressManager.AddLevel(3); ProgressManager.AddLevel(4); ProgressManager.AddLevel(5);   // dawn done, drift-01
-        ProgressManager.SetLastPlayedLevel(6);                                                     // drift-02
+        for (int id = 3; id <= 5; id++) ProgressManager.AddLevel(id);   // dawn done
+        ProgressManager.AddLevel(7);                                     // drift-01
+        ProgressManager.SetLastPlayedLevel(8);                           // drift-02
         ElementManager em = OpenLevelSelect().elementManager;
 
-        Assert.Equal(new[] { 3, 4, 3 }, em.verticalElements.Select(v => v.elements.Count));
-        Assert.Equal(new[] { 3, 4, 3 }, em.verticalElements.Select(v => v.indicators.Count));
+        Assert.Equal(new[] { 4, 5, 4 }, em.verticalElements.Select(v => v.elements.Count));
+        Assert.Equal(new[] { 4, 5, 4 }, em.verticalElements.Select(v => v.indicators.Count));
         Assert.All(em.verticalElements, v => Assert.IsType<EndIndicator>(v.indicators.Last()));
         Assert.Equal(new[] { false, false, true }, em.verticalElements.Select(v => v.inactive));
         ChapterIndicator[] chapters = em.verticalIndicators.Cast<ChapterIndicator>().ToArray();
-        Assert.Equal(new[] { 1f, 0.25f, 0f }, chapters.Select(c => c.progress));
+        Assert.Equal(new[] { 1f, 0.2f, 0f }, chapters.Select(c => c.progress));
         Assert.Equal(new[] { false, false, true }, chapters.Select(c => c.transform.GetChild(0).GetChild(2).gameObject.activeSelf));
-        Assert.Equal(new[] { true, false, false, false }, em.verticalElements[1].indicators.Select(i => ((LevelIndicator)i).success));
-        Assert.Equal(1f / 2.25f, ((EndIndicator)em.verticalElements[1].indicators[3]).progress, 4);
+        Assert.Equal(new[] { false, true, false, false, false }, em.verticalElements[1].indicators.Select(i => ((LevelIndicator)i).success));
+        Assert.Equal(1f / 3, ((EndIndicator)em.verticalElements[1].indicators[4]).progress, 4);
         Assert.Equal("DAWN", em.verticalElements[0].header.text.text);
 
-        Assert.Equal(new[] { 1, 1 }, new[] { em.verticalIndex, em.horizontalIndex });
-        Assert.True(chapters[1].isActive && em.verticalElements[1].indicators[1].isActive);
+        Assert.Equal(new[] { 1, 2 }, new[] { em.verticalIndex, em.horizontalIndex });
+        Assert.True(chapters[1].isActive && em.verticalElements[1].indicators[2].isActive);
         Assert.Equal(720f, em.verticalStage.rectTransform.anchoredPosition.y);
-        Assert.Equal(-1280f, em.verticalElements[1].stage.rectTransform.anchoredPosition.x);
-        Assert.Equal(new[] { 0f, 1f, 0f, 0f }, em.verticalElements[1].elements.Select(e => e.Alpha));
+        Assert.Equal(-2560f, em.verticalElements[1].stage.rectTransform.anchoredPosition.x);
+        Assert.Equal(new[] { 0f, 0f, 1f, 0f, 0f }, em.verticalElements[1].elements.Select(e => e.Alpha));
     }
 
     [Fact]
@@ -130,7 +131,7 @@ public class LevelSelectTests : EngineTest
     [Fact]
     public void SubmitLoadsCurrentLevelOrShowsWhyNot()
     {
-        Slider slider = OpenLevelSelect();   // dawn: 1 of 3 done, the closing story level needs 0.75 * 2
+        Slider slider = OpenLevelSelect();   // dawn: 1 of 4 done, the closing story level needs 0.75 * 3
         ElementManager em = slider.elementManager;
         Text levelsLeft = slider.transform.parent.Find("LockedNotification/Panel/LevelsLeft").GetComponent<Text>();
         UnityEngine.UI.Button submit = em.submitButton.GetComponent<UnityEngine.UI.Button>();
@@ -140,10 +141,10 @@ public class LevelSelectTests : EngineTest
         Assert.Equal(new[] { "menu_error" }, Playing());
         Assert.False(levelsLeft.transform.parent.gameObject.activeSelf);
 
-        Press("Vertical", 1f); Press("Horizontal", 1f); Press("Horizontal", 1f);
+        Press("Vertical", 1f); Press("Horizontal", 1f); Press("Horizontal", 1f); Press("Horizontal", 1f);
         submit.onClick.Invoke();
         Assert.True(levelsLeft.transform.parent.gameObject.activeSelf);
-        Assert.Equal(((int)(3 * 0.75f - 1)).ToString(), levelsLeft.text);
+        Assert.Equal(((int)(4 * 0.75f - 1)).ToString(), levelsLeft.text);
         Assert.Equal(0, Application.loadedLevel);
 
         Press("Horizontal", -1f);
@@ -152,7 +153,7 @@ public class LevelSelectTests : EngineTest
         Engine.Step();
         Assert.Contains("menu_select", Playing());
         Engine.Run(60);
-        Assert.Equal(3, Application.loadedLevel);
+        Assert.Equal(4, Application.loadedLevel);
     }
 
     static SelectorButton MakeButton(string name, int id, Sprite sprite)
@@ -195,7 +196,7 @@ public class LevelSelectTests : EngineTest
     {
         Sprite blank = Resources.Load<Sprite>("Sprites/LevelPreview");
         Sprite[] sprites = { blank, Object.Instantiate(blank), Object.Instantiate(blank) };
-        SelectorButton[] buttons = { MakeButton("L_dawn_01", 2, sprites[0]), MakeButton("L_dawn_02", 3, sprites[1]), MakeButton("L_dawn_03", 4, sprites[2]) };
+        SelectorButton[] buttons = { MakeButton("L_dawn_01", 3, sprites[0]), MakeButton("L_dawn_02", 4, sprites[1]), MakeButton("L_dawn_03", 5, sprites[2]) };
         var play = Previews(buttons);
         PreviewController pc = Object.FindObjectOfType<PreviewController>();
         PreviewElement[] previews = pc.GetComponentsInChildren<PreviewElement>();
@@ -224,7 +225,7 @@ public class LevelSelectTests : EngineTest
         UILevelMenu.swiping = false;
         play.onClick.Invoke();
         Engine.Run(30);
-        Assert.Equal(2, Application.loadedLevel);
+        Assert.Equal(3, Application.loadedLevel);
     }
 
     [Fact]
@@ -275,17 +276,17 @@ public class LevelSelectTests : EngineTest
             new GameObject("Bar", typeof(RectTransform), typeof(Image), typeof(UnityEngine.UI.Slider)).transform.SetParent(go.transform);
             new GameObject("Glow", typeof(RectTransform), typeof(Image)).transform.SetParent(go.transform);
             door = go.AddComponent<ChapterSelectorButton>();
-            door.level = ProgressManager.lCollection.chapters[0].levels[2];
+            door.level = ProgressManager.lCollection.chapters[0].levels[3];
         });
         var play = Previews(door);
         play.onClick.Invoke();
-        Assert.Equal(((int)(3 * 0.75f - 1)).ToString(), levelsLeft.text);
+        Assert.Equal(((int)(4 * 0.75f - 1)).ToString(), levelsLeft.text);
         Assert.Equal(0, Application.loadedLevel);
 
         door.progress = 1f;
         play.onClick.Invoke();
         Engine.Run(30);
-        Assert.Equal(4, Application.loadedLevel);
+        Assert.Equal(5, Application.loadedLevel);
     }
 
     [Fact]

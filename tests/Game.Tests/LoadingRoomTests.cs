@@ -11,7 +11,6 @@ public class LoadingRoomTests : EngineTest {
   StoryPlayer player;
   LoadingRoomGate story, next;
   GameObject lamp;
-  System.Action beforeStart = () => { };
 
   public LoadingRoomTests() {
     InputManager.Enable();
@@ -63,7 +62,6 @@ public class LoadingRoomTests : EngineTest {
       LoadingRoomPlayerPosition pos = new GameObject("Start").AddComponent<LoadingRoomPlayerPosition>();
       pos.player = player.transform; pos.storyPos = story.transform; pos.nextPos = next.transform;
     });
-    beforeStart();
     Engine.Step();
   }
 
@@ -80,7 +78,7 @@ public class LoadingRoomTests : EngineTest {
 
   [Fact]
   public void FireInTheNextDoorFlashesFadesAndLoadsTheNextLevel() {
-    Room(2);   // fresh save: dawn-01 done, the story level is not allowed yet
+    Room(3);   // fresh save: the intro done, dawn-01 played last; the story level is not allowed yet
     Assert.False(story.GetComponent<Collider2D>().enabled);
     Assert.False(lamp.activeSelf);
 
@@ -94,43 +92,42 @@ public class LoadingRoomTests : EngineTest {
     Engine.RunSeconds(2.1f);
     Assert.Equal((0f, 0f, 0f), (fade.color.r, fade.color.g, fade.color.b));   // the camera fade, held black
     Assert.InRange(fade.color.a, 0.99f, 1f);
-    Assert.NotEqual(3, Application.loadedLevel);
+    Assert.NotEqual(4, Application.loadedLevel);
     Engine.RunSeconds(1f);
     Assert.Equal("L_dawn_02", Application.loadedLevelName);
   }
 
   [Fact]
   public void PlayerStartsAtTheStoryDoorWhenAllGameplayLevelsArePlayed() {
-    Room(3, 3);
+    Room(4, 3, 4);
     Assert.Equal(new Vector3(0, 2, 0), player.transform.position);
   }
 
   [Fact]
   public void StripHasASlotPerLevelTickedByProgressAndHighlightsTheDoorsSlot() {
-    // drift: 01 and 02 done, story progress 2 / 2.25; a story level inside the chapter gets a story slot
-    beforeStart = () => LastPlayedContainer.lastPlayedData.chapter.levels.Insert(3, new LevelCollectionLevel { name = "L_drift_story_mid", guid = "mid" });
-    Room(6, 3, 4, 5, 6);
+    // drift: 01 and 02 done, story progress 2 / 3; the opening story level gets a story slot
+    Room(8, 4, 5, 7, 8);
     SelectorButton[] slots = ui.mainContainer.GetChild(0).GetComponentsInChildren<SelectorButton>();
-    Assert.Equal(new[] { "LevelButton", "LevelButton", "LevelButton", "StoryButton", "LastLevelButton" }, slots.Select(s => s.name.Replace("(Clone)", "")));
-    Assert.Equal(new[] { true, true, false, false, false }, slots.Select(s => s.success));
+    Assert.Equal(new[] { "StoryButton", "LevelButton", "LevelButton", "LevelButton", "LastLevelButton" }, slots.Select(s => s.name.Replace("(Clone)", "")));
+    Assert.Equal(new[] { false, true, true, false, false }, slots.Select(s => s.success));
     ChapterSelectorButton last = (ChapterSelectorButton)slots[4];
-    Assert.Equal(2f / 2.25f, last.progress, 4);
+    Assert.Equal(2f / 3, last.progress, 4);
     Assert.Equal(last.progress, progress.doorBtn.progress);
     Assert.False(last.glowImage.gameObject.activeSelf || progress.doorBtn.glowImage.gameObject.activeSelf);
     Assert.Same(ui.mainContainer.parent, progress.doorBtn.transform.parent);
 
-    Assert.Equal(new[] { "Normal", "Normal", "Highlighted", "Normal", "Normal" }, slots.Select(State));   // at the next door
+    Assert.Equal(new[] { "Normal", "Normal", "Normal", "Highlighted", "Normal" }, slots.Select(State));   // at the next door
     player.transform.position = new Vector3(10, 2, 0);
     Engine.Step();
-    Assert.Equal(new[] { "Normal", "Highlighted", "Normal", "Normal", "Normal" }, slots.Select(State));
+    Assert.Equal(new[] { "Normal", "Normal", "Highlighted", "Normal", "Normal" }, slots.Select(State));
     player.transform.position = new Vector3(-30, 2, 0);
     Engine.Step();
-    Assert.Equal("Deselect", State(slots[1]));
+    Assert.Equal("Deselect", State(slots[2]));
   }
 
   [Fact]
   public void NewlyAllowedStoryDoorGlowsOpensAndTakesTheTouchButton() {
-    Room(3, 3);   // dawn: both gameplay levels done, the story level not yet
+    Room(4, 3, 4);   // dawn: both gameplay levels done, the story level not yet
     ChapterSelectorButton last = ui.mainContainer.GetComponentInChildren<ChapterSelectorButton>();
     Assert.True(last.glowImage.gameObject.activeSelf && progress.doorBtn.glowImage.gameObject.activeSelf);
     Assert.True(story.GetComponent<Collider2D>().enabled && lamp.activeSelf);
@@ -142,7 +139,7 @@ public class LoadingRoomTests : EngineTest {
 
   [Fact]
   public void FireActsOnlyInsideADoorAndReplayLoadsTheLastPlayedLevel() {
-    Room(3, 3, 4, 5);   // dawn done, drift-01 done, dawn-02 played last: the player starts at the story door
+    Room(4, 3, 4, 5, 7);   // dawn done, drift-01 done, dawn-02 played last: the player starts at the story door
     player.transform.position = new Vector3(-30, 2, 0);
     Engine.Step();
     Press();

@@ -24,20 +24,20 @@ public class ProgressTests : EngineTest {
 
   [Fact]
   public void CompletingLevelsRecordsProgressUnlocksNextChapterAndAllLevelsAchievement() {
-    // A fresh save starts with the first level done.
-    Assert.Equal(new[] { 1f, 1f / 3, 1f / 1.5f }, Info(0));
-    ProgressManager.AddLevel(3);
-    Assert.Equal(new[] { 1f, 2f / 3, 1f }, Info(0));
+    // A fresh save starts with the first level (the intro) done.
+    Assert.Equal(new[] { 1f, 1f / 4, 1f / 2.25f }, Info(0));
+    ProgressManager.AddLevel(3); ProgressManager.AddLevel(4);
+    Assert.Equal(new[] { 1f, 3f / 4, 1f }, Info(0));
     Assert.Null(Info(1));
+    ProgressManager.AddLevel(7);
+    Assert.Equal(new[] { 0f, 1f / 5, 1f / 3 }, Info(1));
     ProgressManager.AddLevel(5);
-    Assert.Equal(new[] { 0f, 1f / 4, 1f / 2.25f }, Info(1));
-    ProgressManager.AddLevel(4);
     Assert.Equal(1f, Info(1)[0]);
-    Assert.Equal("dawn;dawn-01,dawn-02,dawn-story-end&drift;drift-01", CloudVariables.InBetween_InBetweenProgress);
-    for (int id = 6; id <= 10; id++) ProgressManager.AddLevel(id);
+    Assert.Equal("dawn;dawn-story-intro,dawn-01,dawn-02,dawn-story-end&drift;drift-01", CloudVariables.InBetween_InBetweenProgress);
+    for (int id = 6; id <= 13; id++) ProgressManager.AddLevel(id);
     Assert.Equal(new[] { 1f, 1f, 1f }, Info(1));
     Assert.False(InBetween.Achievements.A00_AllLevels.unlocked);
-    ProgressManager.AddLevel(11);
+    ProgressManager.AddLevel(14);
     Assert.True(InBetween.Achievements.A00_AllLevels.unlocked);
   }
 
@@ -45,59 +45,59 @@ public class ProgressTests : EngineTest {
   public void LastPlayedIsKeptForUnlockedChaptersAndContinueFindsTheLevel() {
     Assert.Null(ProgressManager.GetLastPlayedData());
     Assert.Equal(-1, ProgressManager.ContinueFromLastPlayed());
-    ProgressManager.AddLevel(6);                 // Drift starts, still locked
-    ProgressManager.SetLastPlayedLevel(6);
+    ProgressManager.AddLevel(8);                 // Drift starts, still locked
+    ProgressManager.SetLastPlayedLevel(8);
     Assert.Null(ProgressManager.GetLastPlayedGUID());
-    ProgressManager.SetLastPlayedLevel(3);
-    Assert.Equal(3, ProgressManager.ContinueFromLastPlayed());   // same unfinished level
     ProgressManager.SetLastPlayedLevel(4);
-    Assert.Equal(4, ProgressManager.ContinueFromLastPlayed());   // story level
-    ProgressManager.AddLevel(3); ProgressManager.AddLevel(4); ProgressManager.AddLevel(6);
-    ProgressManager.SetLastPlayedLevel(6);
-    Assert.Equal(7, ProgressManager.ContinueFromLastPlayed());   // next unfinished
+    Assert.Equal(4, ProgressManager.ContinueFromLastPlayed());   // same unfinished level
+    ProgressManager.SetLastPlayedLevel(5);
+    Assert.Equal(5, ProgressManager.ContinueFromLastPlayed());   // story level
+    ProgressManager.AddLevel(4); ProgressManager.AddLevel(5); ProgressManager.AddLevel(8);
+    ProgressManager.SetLastPlayedLevel(8);
+    Assert.Equal(9, ProgressManager.ContinueFromLastPlayed());   // next unfinished
 
     LastPlayedData d = ProgressManager.GetLastPlayedData();
     Assert.Equal("Drift", d.chapter.displayName);
-    Assert.Equal(new[] { 1f, 0.25f, 1f / 2.25f }, d.progressInfo);
-    Assert.Equal(new[] { 1, 2, 3 }, new[] { d.lastPlayedId, d.nextLevelId, d.storyLevelId });
-    Assert.Equal(new[] { 6, 7, 8 }, new[] { d.GetLastPlayedLevel().id, d.GetNextLevel().id, d.GetStoryLevel().id });
+    Assert.Equal(new[] { 1f, 0.2f, 1f / 3 }, d.progressInfo);
+    Assert.Equal(new[] { 2, 3, 4 }, new[] { d.lastPlayedId, d.nextLevelId, d.storyLevelId });
+    Assert.Equal(new[] { 8, 9, 10 }, new[] { d.GetLastPlayedLevel().id, d.GetNextLevel().id, d.GetStoryLevel().id });
     Assert.False(d.AllGameplayLevelsPlayed || d.isAllowedToPlayLastStoryLevel || d.isLastStoryLevelPlayed);
-    ProgressManager.AddLevel(5); ProgressManager.AddLevel(7);
+    ProgressManager.AddLevel(7); ProgressManager.AddLevel(9);
     d = ProgressManager.GetLastPlayedData();
     Assert.True(d.AllGameplayLevelsPlayed && d.isAllowedToPlayLastStoryLevel);
     Assert.False(d.isLastStoryLevelPlayed);
-    ProgressManager.AddLevel(8);
+    ProgressManager.AddLevel(10);
     Assert.True(ProgressManager.GetLastPlayedData().isLastStoryLevelPlayed);
   }
 
   [Fact]
   public void NextLevelBySceneIdGuidAndChapter() {
-    Assert.Equal(3, ProgressManager.GetNextLevel(2, true).id);
-    Assert.Equal(4, ProgressManager.GetNextLevel("dawn-02", false).id);
-    Assert.Equal(5, ProgressManager.GetNextLevel(4, true).id);    // chapter end: next chapter
-    Assert.Equal(2, ProgressManager.GetNextLevel(11, true).id);   // last level: the first one
+    Assert.Equal(4, ProgressManager.GetNextLevel(3, true).id);
+    Assert.Equal(5, ProgressManager.GetNextLevel("dawn-02", false).id);
+    Assert.Equal(6, ProgressManager.GetNextLevel(5, true).id);    // chapter end: next chapter
+    Assert.Equal(2, ProgressManager.GetNextLevel(14, true).id);   // last level: the first one
     // Dawn_02 done: the next unfinished is none, so the next gameplay level after it wraps.
-    ProgressManager.AddLevel(3);
-    Assert.Equal(2, ProgressManager.GetNextLevel(3, true).id);
-    var dawn = new KeyValuePair<LevelCollectionChapter, int>(lc.CloneChapter(0), 2);
+    ProgressManager.AddLevel(4);
+    Assert.Equal(3, ProgressManager.GetNextLevel(4, true).id);
+    var dawn = new KeyValuePair<LevelCollectionChapter, int>(lc.CloneChapter(0), 3);
     Assert.Equal(0, ProgressManager.GetNextLevel(dawn, false));
     Assert.Equal(-1, ProgressManager.GetNextLevel(new KeyValuePair<LevelCollectionChapter, int>(lc.CloneChapter(1), 0)));
   }
 
   [Fact]
   public void ProgressSurvivesRestartDeleteClearsItAndSetAllPlayedCompletesAll() {
-    ProgressManager.AddLevel(3);
-    ProgressManager.SetLastPlayedLevel(3);
+    ProgressManager.AddLevel(3); ProgressManager.AddLevel(4);
+    ProgressManager.SetLastPlayedLevel(4);
     Engine.Reset();
     Restart();
-    Assert.Equal(new[] { 1f, 2f / 3, 1f }, Info(0));
+    Assert.Equal(new[] { 1f, 3f / 4, 1f }, Info(0));
     Assert.Equal("dawn-02", ProgressManager.GetLastPlayedGUID());
 
     ProgressManager.Delete();
     Assert.Equal("", ProgressManager.GetRawProgress());
     Assert.Null(ProgressManager.GetLastPlayedGUID());
     Restart();
-    Assert.Equal("dawn;dawn-01", ProgressManager.GetRawProgress());
+    Assert.Equal("dawn;dawn-story-intro", ProgressManager.GetRawProgress());
 
     ProgressManager.SetAllPlayed();
     for (int i = 0; i < 3; i++) Assert.Equal(new[] { 1f, 1f, 1f }, Info(i));
@@ -119,18 +119,18 @@ public class ProgressTests : EngineTest {
     Assert.Equal(scenes.Skip(2), lc.GetChapterLevelNames());
     Assert.All(all, l => Assert.Equal(scenes[l.id], l.name));
     Assert.Equal("drift-02", lc.GetSceneGUIDByName("L_drift_02"));
-    Assert.Equal("drift-02", lc.GetSceneGUIDById(6));
+    Assert.Equal("drift-02", lc.GetSceneGUIDById(8));
     Assert.Equal("L_drift_02", lc.GetLevelByGUID("drift-02").name);
-    Assert.Equal(new[] { 1, 1 }, lc.GetChapterIndicesByLevelGUID("drift-02"));
+    Assert.Equal(new[] { 1, 2 }, lc.GetChapterIndicesByLevelGUID("drift-02"));
     Assert.Null(lc.GetSceneGUIDById(1));
 
     var copy = lc.GetLevelAndChapterByLevelGUID("drift-02");
-    Assert.Equal(1, copy.Value);
-    copy.Key.levels[1].name = "changed";
+    Assert.Equal(2, copy.Value);
+    copy.Key.levels[2].name = "changed";
     copy.Key.levels.Clear();
     lc.CloneChapter(1).levels[0].id = 99;
-    Assert.Equal("L_drift_02", lc.chapters[1].levels[1].name);
-    Assert.Equal(5, lc.chapters[1].levels[0].id);
+    Assert.Equal("L_drift_02", lc.chapters[1].levels[2].name);
+    Assert.Equal(6, lc.chapters[1].levels[0].id);
     Assert.Empty(lc.GetChapterByGUID("drift").levels);
     Assert.Same(lc.chapters[1], lc.GetChapterByGUID("drift", false));
     Assert.Null(lc.GetLevelAndChapterByLevelGUID("none").Key);
@@ -146,13 +146,13 @@ public class ProgressTests : EngineTest {
     ProgressManager.SetLastPlayedLevel(3);
     LastPlayedContainer c = null;
     Engine.Build(() => c = new GameObject("menu").AddComponent<LastPlayedContainer>());
-    Assert.Equal(new[] { "dawn-01", "dawn-02" }, LastPlayedContainer.completedLevelGUIDs);
+    Assert.Equal(new[] { "dawn-story-intro", "dawn-01" }, LastPlayedContainer.completedLevelGUIDs);
     Assert.Equal("dawn", LastPlayedContainer.lastPlayedData.chapter.guid);
     ProgressManager.AddLevel(4);
     Assert.Equal(2, LastPlayedContainer.completedLevelGUIDs.Length);
     c.gameObject.SetActive(false);
     c.gameObject.SetActive(true);
-    Assert.Equal(new[] { "dawn-01", "dawn-02", "dawn-story-end" }, LastPlayedContainer.completedLevelGUIDs);
+    Assert.Equal(new[] { "dawn-story-intro", "dawn-01", "dawn-02" }, LastPlayedContainer.completedLevelGUIDs);
   }
 
   [Fact]

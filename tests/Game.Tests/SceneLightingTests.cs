@@ -78,7 +78,7 @@ public class SceneLightingTests : EngineTest {
     Assert.Equal((0f, Color.white), (stretched.transform.localScale.x, stretched.GetComponent<Image>().color));
 
     Engine.RunSeconds(0.3f);
-    Assert.Equal((2, 1), (Application.loadedLevel, called));
+    Assert.Equal((3, 1), (Application.loadedLevel, called));
     Assert.Equal(new[] { "kept", "level" }, new[] { "old", "kept", "level" }.Where(n => GameObject.Find(n)));
     Assert.Equal((1f, new Color(0, 0, 0, 0)), (stretched.transform.localScale.x, stretched.GetComponent<Image>().color));
     Assert.Equal(1f, bar.slider.normalizedValue);

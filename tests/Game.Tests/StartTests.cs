@@ -65,6 +65,40 @@ public class StartTests : EngineTest {
     Assert.False(MenuActivator.bActive);
   }
 
+  // The scene, the level recorded as last played and the level to continue: the one being played.
+  static (string, string, int) Current() {
+    return (Application.loadedLevelName, ProgressManager.GetLastPlayedGUID(), ProgressManager.ContinueFromLastPlayed());
+  }
+
+  [Fact]
+  public void New_game_starts_in_the_intro_and_a_new_chapter_records_its_opening_story_then_its_first_level() {
+    foreach (string scene in new[] { "L_dawn_story_intro", "L_dawn_story_end", "L_drift_story_begin" })
+      Engine.RegisterScene(scene, () => new GameObject("StoryManager").AddComponent<StoryManager>());
+    foreach (string scene in new[] { "L_drift_01", "L_drift_02" })
+      Engine.RegisterScene(scene, () => {   // the level manager and the main player with its puppet and ears
+        new GameObject("LevelManager").AddComponent<LevelManager>().shatterObjects = new System.Collections.Generic.List<GameObject>();
+        GameObject player = new GameObject("Player", typeof(BoxCollider2D), typeof(Rigidbody2D));
+        new GameObject("Puppet", typeof(Animator), typeof(AudioListener)).transform.SetParent(player.transform);
+        player.AddComponent<MainPlayer>();
+      });
+    Boot();
+    Assert.Equal(("L_dawn_story_intro", "dawn-story-intro", 2), Current());
+
+    ProgressManager.AddLevel(3); ProgressManager.AddLevel(4);   // Dawn's gameplay levels done
+    Application.LoadLevel("L_dawn_story_end");
+    Engine.Step();
+    StoryManager.instance.OnLevelCompleted();                    // what its exit calls
+    Engine.RunSeconds(3f);
+    Assert.Equal(("L_drift_story_begin", "drift-story-begin", 6), Current());
+    StoryManager.instance.OnLevelCompleted();
+    Engine.RunSeconds(3f);
+    Assert.Equal(("L_drift_01", "drift-01", 7), Current());
+    LevelManager.Instance().OnLevelCompleted();
+    Engine.RunSeconds(3f);
+    Assert.Equal(("L_drift_02", "drift-02", 8), Current());
+    Assert.Empty(Engine.exceptions);
+  }
+
   [Fact]
   public void Boot_with_a_last_played_level_opens_the_menu_and_can_mark_all_levels_done() {
     StorageInspector.repository.SetString("InBetweenLastPlayedLevel", ProgressManager.lCollection.chapters[0].levels[1].guid);

@@ -62,16 +62,15 @@ public class StoryTests : EngineTest {
   // ---- 1. story flow ----
   [Fact]
   public void Story_scene_records_itself_and_its_exit_flashes_fades_and_loads_the_next_level() {
-    Engine.RegisterScene("L_dawn_story_end", () => {
+    Engine.RegisterScene("L_dawn_story_intro", () => {
       new GameObject("StoryManager").AddComponent<StoryManager>();
       Player(0);
       Zone<StoryExit>(3);
     });
-    Engine.RegisterScene("L_drift_01", () => new GameObject("next"));
-    Application.LoadLevel("L_dawn_story_end");
+    Engine.RegisterScene("L_dawn_01", () => new GameObject("next"));
+    Application.LoadLevel("L_dawn_story_intro");
     Engine.Step();
-    Assert.Contains("dawn-story-end", ProgressManager.pCollection.GetCompletedLevelGUIDs(ProgressManager.lCollection.chapters[0]));
-    Assert.Equal("dawn-story-end", ProgressManager.GetLastPlayedGUID());
+    Assert.Equal("dawn-story-intro", ProgressManager.GetLastPlayedGUID());
 
     Input.SetKey(KeyCode.D, true);
     Engine.RunSeconds(0.5f);
@@ -82,9 +81,9 @@ public class StoryTests : EngineTest {
     Engine.RunSeconds(1.8f);
     Assert.InRange(FadeColor().a, 0.5f, 1f);          // fading out to black
     Assert.Equal(0f, FadeColor().b);
-    Assert.Equal("L_dawn_story_end", Application.loadedLevelName);
+    Assert.Equal("L_dawn_story_intro", Application.loadedLevelName);
     Engine.RunSeconds(0.5f);
-    Assert.Equal("L_drift_01", Application.loadedLevelName);
+    Assert.Equal("L_dawn_01", Application.loadedLevelName);
     Assert.NotNull(GameObject.Find("next"));
     Assert.Empty(Engine.exceptions);
   }
