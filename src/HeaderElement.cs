@@ -9,7 +9,7 @@ public class HeaderElement : MonoBehaviour {
 
 	public bool useLocalizationSystem = true;
 
-	string currentKey = string.Empty;
+	[SerializeField] string currentKey = string.Empty;
 
 	public string text
 	{
@@ -70,6 +70,7 @@ public class HeaderElement : MonoBehaviour {
 		}
 
 		LanguageSystem.Instance.OnChange += OnChange;
+		Change (currentKey);
 	}
 
 	void OnDisable()

@@ -2,9 +2,10 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// Menu input from the engine's UI axes ("Horizontal", "Vertical", "Submit"; the game's
-/// InputManager is disabled while the menu is open): a press fires at once and, while the axis is
-/// held, again every interval seconds.
+/// Menu input from the engine's UI axes ("Horizontal", "Vertical", "Submit"; read directly, not
+/// through the game's InputManager, which the menu turns off on opening and its EnableInput on
+/// again after 0.5 s): a press fires at once and, while the axis is held, again every interval
+/// seconds. None is taken while a menu page or the leave dialog is shown over it.
 /// </summary>
 public class InputIntervalManager
 {
@@ -18,6 +19,9 @@ public class InputIntervalManager
 
 	public void Update()
 	{
+		if (!UIMenu.inactive || !LeaveGame.inactive)
+			return;
+
 		if (Input.GetButtonDown ("Submit") && OnActionPressed != null)
 		{
 			OnActionPressed ();

@@ -13,6 +13,7 @@ public class LevelSelectTests : EngineTest
     {
         ProgressManager.pCollection = new ProgressCollection(ProgressManager.lCollection);
         UILevelMenu.swiping = false;
+        UIMenu.activeState = 0; UIMenu.inactive = true; LeaveGame.inactive = true;
         InputManager.Enable();
     }
 

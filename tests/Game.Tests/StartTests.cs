@@ -131,11 +131,6 @@ public class StartTests : EngineTest {
     Press(KeyCode.Escape);
     Assert.True(MenuActivator.bActive);
     Engine.RunSeconds(0.6f);
-    GameObject page = Menu().Find("Languages").gameObject;
-    page.SetActive(true);
-    Press(KeyCode.Escape);
-    Assert.True(MenuActivator.bActive);
-    page.SetActive(false);
     Press(KeyCode.Escape);
     Assert.False(MenuActivator.bActive);
 
@@ -192,17 +187,24 @@ public class StartTests : EngineTest {
   }
 
   [Fact]
-  public void Leave_quits_through_the_quit_manager_after_the_dialog_settles() {
+  public void Leave_button_shows_the_dialog_where_Return_loads_nothing_and_quit_quits_after_its_guard() {
+    PlayerPrefs.SetString("currentLanguageCode", "de");   // a caption shown later is in the language of the moment
     MenuActivator.Initialize();
     MenuActivator.OpenMenu();
-    GameObject dialog = Menu().Find("LeaveGame").gameObject;
-    dialog.SetActive(true);
-    Assert.False(LeaveGame.inactive);
-    Button leave = dialog.transform.Find("Leave").GetComponent<Button>();
+    Button leave = Menu().Find("Leave").GetComponent<Button>(), quit = Menu().Find("LeaveGame/Quit").GetComponent<Button>();
     leave.onClick.Invoke();
+    Assert.Equal("VERLASSEN", quit.GetComponentInChildren<Text>().text);
+    Input.SetButton("Submit", true);
+    Engine.Run(60);
+    Assert.Equal(0, Application.loadedLevel);
+
+    Menu().Find("LeaveGame/Back").GetComponent<Button>().onClick.Invoke();
+    Assert.True(LeaveGame.inactive);
+    leave.onClick.Invoke();
+    quit.onClick.Invoke();
     Assert.False(Application.quitRequested);
     Engine.RunSeconds(0.3f);
-    leave.onClick.Invoke();
+    quit.onClick.Invoke();
     Assert.True(Application.quitRequested);
   }
 
@@ -217,30 +219,28 @@ public class StartTests : EngineTest {
   }
 
   [Fact]
-  public void Language_button_switches_saves_and_relabels_every_header() {
+  public void Language_page_opens_from_the_menu_relabels_its_captions_and_headers_and_closes_again() {
     MenuActivator.Initialize();
-    MenuActivator.OpenMenu();
-    Header header = null; HeaderElement element = null;
-    Engine.Build(() => {
-      header = new GameObject("Header", typeof(Text)).AddComponent<Header>();
-      header.transform.SetParent(Menu());
-      element = new GameObject("Label", typeof(Text)).AddComponent<HeaderElement>();
-      element.transform.SetParent(Menu());
-    });
-    header.activeTextValue = "dawn";
-    header.SetInactive(false);
-    element.text = "Continue";
-    Assert.Equal("DAWN", header.text.text);
-    Assert.Equal("CONTINUE", element.text);
+    Engine.LoadScene(2);
+    Press(KeyCode.Escape);
+    Engine.RunSeconds(0.6f);
+    Transform menu = Menu();
+    string[] Captions() {
+      return new[] { "Continue/Text", "Leave/Text" }.Select(p => menu.Find(p).GetComponent<Text>().text).Append(menu.GetComponentInChildren<Header>().text.text).ToArray();
+    }
+    Assert.Equal(new[] { "CONTINUE", "LEAVE", "DAWN" }, Captions());
 
-    GameObject page = Menu().Find("Languages").gameObject;
-    page.SetActive(true);
-    Engine.Step();
-    page.transform.Find("Deutsch").GetComponent<Button>().onClick.Invoke();
-    Assert.Equal("MORGENGRAUEN", header.text.text);
-    Assert.Equal("WEITER", element.text);
+    menu.Find("Language").GetComponent<Button>().onClick.Invoke();
+    Press(KeyCode.Escape);
+    Assert.True(MenuActivator.bActive);
+    menu.Find("Languages/Deutsch").GetComponent<Button>().onClick.Invoke();
+    Assert.Equal(new[] { "WEITER", "VERLASSEN", "MORGENGRAUEN" }, Captions());
     Assert.Equal("de", PlayerPrefs.GetString("currentLanguageCode", ""));
     Assert.Contains("Log: Deutsch", Debug.logged);
+
+    menu.Find("Languages/Back").GetComponent<Button>().onClick.Invoke();
+    Press(KeyCode.Escape);
+    Assert.False(MenuActivator.bActive);
   }
 
   [Fact]
