@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -14,6 +15,7 @@ public abstract class EngineTest : IDisposable {
     Directory.CreateDirectory(dataPath);
     Application.persistentDataPath = dataPath;
     Engine.Reset();
+    typeof(VoiceOverCore).GetField("currentClip", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);   // a new game's voice channel
   }
 
   public void Dispose() {
