@@ -22,7 +22,6 @@ public static class Program {
       player.layer = LayerMask.NameToLayer("Player");
       player.transform.position = new Vector3(0, 1.5f, 0);
       player.GetComponent<BoxCollider2D>().size = new Vector2(1, 2);
-      player.GetComponent<Rigidbody2D>().isKinematic = true;
       new GameObject("Listener", typeof(AudioListener)).transform.SetParent(player.transform, false);
       new GameObject("Puppet", typeof(Animator)).transform.SetParent(player.transform, false);
       player.AddComponent<MainPlayer>();

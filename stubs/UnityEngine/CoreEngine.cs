@@ -80,6 +80,30 @@ namespace UnityEngine
         public static AsyncOperation LoadLevelAsync(string levelName) { return Engine.LoadSceneAsync(Engine.CheckScene(levelName)); }
     }
 
+    /// <summary>Stand-in only: the project's settings that the engine keeps (Unity's ProjectSettings/), read from
+    /// Resources/ProjectSettings.txt: "name = value" a line, # starts a comment.</summary>
+    internal static class ProjectSettings
+    {
+        static Dictionary<string, string> values;
+
+        internal static string Get(string name)
+        {
+            if (values == null)
+            {
+                values = new Dictionary<string, string>();
+                var file = Path.Combine(Resources.root, "ProjectSettings.txt");
+                if (File.Exists(file))
+                    foreach (var line in File.ReadAllLines(file))
+                    {
+                        int eq = line.IndexOf('=');
+                        if (eq > 0 && !line.TrimStart().StartsWith("#")) values[line.Substring(0, eq).Trim()] = line.Substring(eq + 1).Trim();
+                    }
+            }
+            string value;
+            return values.TryGetValue(name, out value) ? value : null;
+        }
+    }
+
     /// <summary>Stand-in only: the host's side of the engine (frame loop, scene builders, reset).</summary>
     public static class Engine
     {

@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine: 2D physics (bodies, colliders, raycasts, trigger messages) and layers.
+// Stand-in for the Unity engine: 2D physics (bodies, colliders, raycasts, contacts, trigger and collision
+// messages) and layers; the project's own settings come from Resources/ProjectSettings.txt.
 using System;
 using System.Collections.Generic;
 
@@ -22,8 +23,7 @@ namespace UnityEngine
         {
             Vector3 p = transform.position;
             if (moving) { moving = false; transform.position = new Vector3(target.x, target.y, p.z); return; }
-            if (isKinematic) return;
-            Vector2 v = velocity + Physics2D.gravity * (gravityScale * dt);
+            Vector2 v = isKinematic ? velocity : velocity + Physics2D.gravity * (gravityScale * dt);
             if ((constraints & RigidbodyConstraints2D.FreezePositionX) != 0) v.x = 0f;
             if ((constraints & RigidbodyConstraints2D.FreezePositionY) != 0) v.y = 0f;
             velocity = v;
@@ -140,7 +140,7 @@ namespace UnityEngine
     public class Collision2D
     {
         GameObject other;
-        public Collision2D(GameObject other) { this.other = other; } // stand-in only: tests build the contact they send
+        internal Collision2D(GameObject other) { this.other = other; }
         public GameObject gameObject { get { return other; } }
         public Transform transform { get { return other != null ? other.transform : null; } }
     }
@@ -160,10 +160,11 @@ namespace UnityEngine
     public class Physics2D
     {
         public static Vector2 gravity = new Vector2(0f, -9.81f);
-        public static bool queriesHitTriggers = true;
+        public static bool queriesHitTriggers = HitTriggers();
         public static bool queriesStartInColliders = true;
 
-        class Pair { public Collider2D a, b; public GameObject ga, gb; }
+        const float touch = 0.01f, slop = 1e-4f;   // solid colliders this close are in contact; overlaps this small stay
+        class Pair { public GameObject ga, gb; public object toA, toB; public string kind; }
         static Dictionary<long, Pair> pairs = new Dictionary<long, Pair>();
         static List<long> order = new List<long>();
 
@@ -212,26 +213,59 @@ namespace UnityEngine
             return list;
         }
 
-        static bool Overlap(Collider2D a, Collider2D b)
+        // Whether the shapes overlap or come within the gap of each other.
+        static bool Overlap(Collider2D a, Collider2D b, float gap = 0f)
         {
             Vector2 ca, cb, mn, mx; float ra, rb;
             bool ia = a.Circle(out ca, out ra), ib = b.Circle(out cb, out rb);
-            if (ia && ib) return (ca - cb).sqrMagnitude <= (ra + rb) * (ra + rb);
+            if (ia && ib) return (ca - cb).sqrMagnitude <= (ra + rb + gap) * (ra + rb + gap);
             if (ia || ib)
             {
                 (ia ? b : a).Box(out mn, out mx);
-                Vector2 c = ia ? ca : cb; float r = ia ? ra : rb;
+                Vector2 c = ia ? ca : cb; float r = (ia ? ra : rb) + gap;
                 Vector2 p = new Vector2(Mathf.Clamp(c.x, mn.x, mx.x), Mathf.Clamp(c.y, mn.y, mx.y));
                 return (c - p).sqrMagnitude <= r * r;
             }
             Vector2 mn2, mx2;
             a.Box(out mn, out mx); b.Box(out mn2, out mx2);
-            return mn.x <= mx2.x && mn2.x <= mx.x && mn.y <= mx2.y && mn2.y <= mx.y;
+            return mn.x <= mx2.x + gap && mn2.x <= mx.x + gap && mn.y <= mx2.y + gap && mn2.y <= mx.y + gap;
         }
 
-        static void Send(GameObject go, string msg, Collider2D other)
+        static void Send(GameObject go, string msg, object arg)
         {
-            if (go != null) go.SendMessage(msg, other, SendMessageOptions.DontRequireReceiver);
+            if (go != null) go.SendMessage(msg, arg, SendMessageOptions.DontRequireReceiver);
+        }
+
+        static bool Dynamic(Rigidbody2D body) { return body != null && !body.isKinematic; }
+
+        // Moves a dynamic body out of the solid colliders of other objects it overlaps, the deepest first, along
+        // the axis of least overlap of their bounds, and takes away its velocity into them.
+        static void Separate(Rigidbody2D body, List<Collider2D> cols, List<Rigidbody2D> bodies)
+        {
+            for (int pass = 0; pass < 4; pass++)
+            {
+                float most = 0f; Vector2 push = Vector2.zero;
+                for (int i = 0; i < cols.Count; i++)
+                {
+                    if (cols[i].isTrigger || (object)bodies[i] != body) continue;
+                    Vector2 amn, amx, bmn, bmx; cols[i].Box(out amn, out amx);
+                    for (int j = 0; j < cols.Count; j++)
+                    {
+                        if (cols[j].isTrigger || (object)bodies[j] == body) continue;
+                        cols[j].Box(out bmn, out bmx);
+                        float ox = Mathf.Min(amx.x, bmx.x) - Mathf.Max(amn.x, bmn.x), oy = Mathf.Min(amx.y, bmx.y) - Mathf.Max(amn.y, bmn.y);
+                        if (ox <= slop || oy <= slop || ox * oy <= most || !Overlap(cols[i], cols[j])) continue;
+                        most = ox * oy;
+                        push = ox < oy ? new Vector2(amn.x + amx.x < bmn.x + bmx.x ? -ox : ox, 0f) : new Vector2(0f, amn.y + amx.y < bmn.y + bmx.y ? -oy : oy);
+                    }
+                }
+                if (most == 0f) return;
+                body.transform.position += new Vector3(push.x, push.y, 0f);
+                Vector2 v = body.velocity;
+                if (push.x * v.x < 0f) v.x = 0f;
+                if (push.y * v.y < 0f) v.y = 0f;
+                body.velocity = v;
+            }
         }
 
         internal static void Simulate(float dt)
@@ -243,21 +277,25 @@ namespace UnityEngine
                 if ((object)rb != null && rb != null && rb.simulated && rb.gameObject.activeInHierarchy) rb.Step(dt);
             }
             List<Collider2D> cols = Colliders();
+            List<Rigidbody2D> bodies = cols.ConvertAll(c => c.body);
+            HashSet<Rigidbody2D> separated = new HashSet<Rigidbody2D>();
+            foreach (Rigidbody2D body in bodies) if (Dynamic(body) && separated.Add(body)) Separate(body, cols, bodies);
             Dictionary<long, Pair> now = new Dictionary<long, Pair>();
             List<long> nowOrder = new List<long>();
             for (int i = 0; i < cols.Count; i++)
                 for (int j = i + 1; j < cols.Count; j++)
                 {
                     Collider2D a = cols[i], b = cols[j];
-                    if (!a.isTrigger && !b.isTrigger) continue;
-                    Rigidbody2D ra = a.body, rb = b.body;
-                    if (ra == null && rb == null) continue;
+                    Rigidbody2D ra = bodies[i], rb = bodies[j];
+                    bool solid = !a.isTrigger && !b.isTrigger;
+                    if (solid ? !Dynamic(ra) && !Dynamic(rb) : ra == null && rb == null) continue;
                     if (ra != null && (object)ra == (object)rb) continue;
-                    if (!Overlap(a, b)) continue;
+                    if (!Overlap(a, b, solid ? touch : 0f)) continue;
                     int ia = a.GetInstanceID(), ib = b.GetInstanceID();
                     long key = ia < ib ? ((long)ia << 32) ^ (uint)ib : ((long)ib << 32) ^ (uint)ia;
                     if (now.ContainsKey(key)) continue;
-                    now[key] = new Pair { a = a, b = b, ga = a.gameObject, gb = b.gameObject };
+                    now[key] = !solid ? new Pair { ga = a.gameObject, gb = b.gameObject, toA = b, toB = a, kind = "OnTrigger" }
+                        : new Pair { ga = a.gameObject, gb = b.gameObject, toA = new Collision2D(rb != null ? rb.gameObject : b.gameObject), toB = new Collision2D(ra != null ? ra.gameObject : a.gameObject), kind = "OnCollision" };
                     nowOrder.Add(key);
                 }
             List<long> oldOrder = order; Dictionary<long, Pair> old = pairs;
@@ -266,28 +304,30 @@ namespace UnityEngine
             {
                 if (now.ContainsKey(k)) continue;
                 Pair p = old[k];
-                Send(p.ga, "OnTriggerExit2D", p.b);
-                Send(p.gb, "OnTriggerExit2D", p.a);
+                Send(p.ga, p.kind + "Exit2D", p.toA);
+                Send(p.gb, p.kind + "Exit2D", p.toB);
             }
             foreach (long k in nowOrder)
             {
                 Pair p = now[k];
-                string msg = old.ContainsKey(k) ? "OnTriggerStay2D" : "OnTriggerEnter2D";
-                Send(p.ga, msg, p.b);
-                Send(p.gb, msg, p.a);
+                string msg = p.kind + (old.ContainsKey(k) ? "Stay2D" : "Enter2D");
+                Send(p.ga, msg, p.toA);
+                Send(p.gb, msg, p.toB);
             }
         }
 
         internal static void Reset()
         {
             pairs = new Dictionary<long, Pair>(); order = new List<long>();
-            gravity = new Vector2(0f, -9.81f); queriesHitTriggers = true; queriesStartInColliders = true;
+            gravity = new Vector2(0f, -9.81f); queriesHitTriggers = HitTriggers(); queriesStartInColliders = true;
         }
+
+        static bool HitTriggers() { return ProjectSettings.Get("Queries Hit Triggers") != "false"; }
     }
 
     public struct LayerMask
     {
-        static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI", null, null, "Player", "Lighting2D", "Lighting2DShadowCast", "MovingObject" };
+        static readonly string[] builtin = { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI", null, null };
         int m_Mask;
         public int value { get { return m_Mask; } set { m_Mask = value; } }
         public static implicit operator int(LayerMask mask) { return mask.m_Mask; }
@@ -295,10 +335,8 @@ namespace UnityEngine
 
         public static int NameToLayer(string layerName)
         {
-            for (int i = 0; i < names.Length; i++) if (layerName != null && names[i] == layerName) return i;
+            for (int i = 0; i < 32; i++) if (layerName != null && (i < builtin.Length ? builtin[i] : ProjectSettings.Get("User Layer " + i)) == layerName) return i;
             return -1;
         }
-
-        public static string LayerToName(int layer) { return layer >= 0 && layer < names.Length ? names[layer] ?? "" : ""; }
     }
 }

@@ -40,7 +40,6 @@ public class EndingTests : EngineTest, IDisposable {
 
   // The ending's scene: the story player standing in the ending's trigger, and the stages it times.
   void Scene(AudioClip dead, AudioClip credits, Action<Transform> stages) {
-    Physics2D.queriesHitTriggers = false;
     Engine.Build(() => {
       player = Story(0);
       GameObject e = new GameObject("Ending", typeof(BoxCollider2D));
@@ -136,7 +135,9 @@ public class EndingTests : EngineTest, IDisposable {
     MenuGameEnding m = null;
     Engine.Build(() => {
       player = Story(0);
-      GameObject go = new GameObject("MenuEnding", typeof(LeaveGame), typeof(AudioSource));
+      GameObject go = Box("MenuEnding", 1.5f, 1, 1, 4);   // a step ahead of the player
+      go.AddComponent<LeaveGame>();
+      go.AddComponent<AudioSource>();
       go.GetComponent<AudioSource>().clip = Clip("shatter", 5);
       go.GetComponent<AudioSource>().playOnAwake = false;
       m = go.AddComponent<MenuGameEnding>();
@@ -154,8 +155,10 @@ public class EndingTests : EngineTest, IDisposable {
     GameObject rock;
     MenuGameEnding m = Menu(out rock);
     Assert.Null(m.GetComponent<LeaveGame>());
-    m.SendMessage("OnCollisionEnter2D", new Collision2D(player.gameObject));
-    Engine.Run(230);
+    Input.SetKey(KeyCode.D, true);
+    Engine.Run(10);   // the player walks up to it
+    Assert.Equal(0f, Radius(rock));
+    Engine.Run(230);   // and into it
     Assert.True(m.GetComponent<AudioSource>().isPlaying);
     Assert.Equal(230 * 0.05f, Radius(rock), 2);
     Assert.False(Application.quitRequested);
@@ -169,9 +172,11 @@ public class EndingTests : EngineTest, IDisposable {
     GameObject rock;
     MenuGameEnding m = Menu(out rock);
     Assert.NotNull(m.GetComponent<LeaveGame>());
-    m.SendMessage("OnCollisionEnter2D", new Collision2D(player.gameObject));
+    Input.SetKey(KeyCode.D, true);
+    Engine.Run(20);   // the player walks into it
+    Assert.Equal(0f, player.GetAnimator().GetFloat("RunSpeed"));   // pressing against it
     MenuGameEnding.doSpecialEnding = true;
-    m.SendMessage("OnCollisionEnter2D", new Collision2D(rock));
+    Engine.Build(() => Box("Crate", 1.5f, 3.6f, 1, 1).AddComponent<Rigidbody2D>());   // lands on it
     Engine.Run(10);
     Assert.Equal(0f, Radius(rock));
     Assert.False(m.GetComponent<AudioSource>().isPlaying);

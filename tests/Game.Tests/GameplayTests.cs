@@ -18,12 +18,9 @@ public class GameplayTests : EngineTest {
     ProgressManager.pCollection = new ProgressCollection(ProgressManager.lCollection);
   }
 
-  // A body the game moves (its gravity comes from PhysicsSimulatedObject); a kinematic one stays where
-  // the engine's collisions would hold it.
-  static T Body<T>(GameObject go, bool kinematic) where T : PhysicsSimulatedObject {
-    Rigidbody2D rb = go.AddComponent<Rigidbody2D>();
-    rb.gravityScale = 0f;
-    rb.isKinematic = kinematic;
+  // A body the game moves: its gravity comes from PhysicsSimulatedObject.
+  static T Body<T>(GameObject go) where T : PhysicsSimulatedObject {
+    go.AddComponent<Rigidbody2D>().gravityScale = 0f;
     return go.AddComponent<T>();
   }
 
@@ -36,7 +33,7 @@ public class GameplayTests : EngineTest {
       p.layer = 8;
       new GameObject("Listener", typeof(AudioListener)).transform.SetParent(p.transform, false);
       new GameObject("Puppet", typeof(Animator)).transform.SetParent(p.transform, false);
-      player = Body<MainPlayer>(p, true);
+      player = Body<MainPlayer>(p);
       Camera c = new GameObject("Camera", typeof(Camera)).GetComponent<Camera>();
       c.orthographic = true;
       c.aspect = 1f;
@@ -57,11 +54,11 @@ public class GameplayTests : EngineTest {
     PhysicsSimulatedObject free = null, noSideways = null, zoned = null;
     GameObject wall = null;
     Level(() => {
-      free = Body<PhysicsSimulatedObject>(Box("Free", 10, 5, 1, 1), false);
-      noSideways = Body<PhysicsSimulatedObject>(Box("NoSideways", 12, 5, 1, 1), false);
+      free = Body<PhysicsSimulatedObject>(Box("Free", 10, 5, 1, 1));
+      noSideways = Body<PhysicsSimulatedObject>(Box("NoSideways", 12, 5, 1, 1));
       noSideways.gravityHorizontal = GlobalEnums.GravityMode.None;
       noSideways.rememberGravity = false;
-      zoned = Body<PhysicsSimulatedObject>(Box("Zoned", 20, 5, 1, 1), true);
+      zoned = Body<PhysicsSimulatedObject>(Box("Zoned", 20, 5, 1, 1));
       Box("Zone", 20, 5, 4, 4, true).AddComponent<GravityZone>().fixedGravityDirection = GlobalEnums.GravityDirection.Up;
       wall = Box("Wall", 1.3f, 1, 1, 2);
     });
@@ -97,7 +94,7 @@ public class GameplayTests : EngineTest {
   public void The_player_walks_along_its_floor_and_a_locked_body_keeps_its_remembered_pull() {
     PhysicsSimulatedObject rail = null;
     Level(() => {
-      rail = Body<PhysicsSimulatedObject>(Box("Rail", 10, 5, 1, 1), false);
+      rail = Body<PhysicsSimulatedObject>(Box("Rail", 10, 5, 1, 1));
       rail.gravityVertical = GlobalEnums.GravityMode.Locked;   // rides a horizontal rail
     });
     Unshatter();
@@ -126,8 +123,10 @@ public class GameplayTests : EngineTest {
   public void A_save_inside_a_gravity_zone_restores_the_zone_with_the_body() {
     PhysicsSimulatedObject zoned = null;
     Level(() => {
-      zoned = Body<PhysicsSimulatedObject>(Box("Zoned", 20, 5, 1, 1), true);
+      zoned = Body<PhysicsSimulatedObject>(Box("Zoned", 20, 5, 1, 1));
       Box("Zone", 20, 5, 4, 4, true).AddComponent<GravityZone>().fixedGravityDirection = GlobalEnums.GravityDirection.Left;
+      Box("Wall", 19, 5, 1, 1);   // the corner it falls into
+      Box("Ledge", 20, 4, 2, 1);
     });
     Unshatter();
     lm.SaveLevel();
@@ -145,7 +144,7 @@ public class GameplayTests : EngineTest {
     GameObject rock = null;
     Level(() => {
       Box("dyn_spikes", 8, 1, 1, 1, true).tag = "DeathTrigger";
-      crate = Body<PhysicsSimulatedObject>(Box("Crate", -5, 1, 1, 1), true);
+      crate = Body<PhysicsSimulatedObject>(Box("Crate", -5, 1, 1, 1));
       rock = Shard("Rock");
       lm.shatterObjects.Add(rock);
     });
@@ -184,7 +183,7 @@ public class GameplayTests : EngineTest {
       light.GetComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Lighting2D/Light"));
       light.transform.SetParent(c.transform, false);
       cp = c.AddComponent<Checkpoint>();
-      Box("Spikes", 12, 1, 1, 1, true).tag = "DeathTrigger";
+      Box("Spikes", 12, 1, 1, 1).tag = "DeathTrigger";   // solid: the touch kills
     });
     Unshatter();
     player.transform.position = new Vector3(6, 1, 0);
@@ -234,7 +233,7 @@ public class GameplayTests : EngineTest {
       beacon = new GameObject("Beacon").AddComponent<CameraTracker>();
       beacon.transform.position = new Vector3(20, 1, 0);
       beacon.isTracked = false;
-      face = Body<FaceBox>(Box("Face", -10, 1, 1, 1), true);
+      face = Body<FaceBox>(Box("Face", -10, 1, 1, 1));
       MultiTrigger t = Box("Trigger", 8, 1, 2, 2, true).AddComponent<MultiTrigger>();
       t.triggeringType = MultiTrigger.ObjectType.MainPlayer;
       t.onEnter.Add(new MultiTrigger.TriggerAction { type = MultiTrigger.ActionType.TriggerTrue, target = beacon.gameObject });

@@ -18,9 +18,7 @@ public class LevelElementsTests : EngineTest {
   }
 
   static T Body<T>(GameObject go) where T : Component {
-    Rigidbody2D rb = go.AddComponent<Rigidbody2D>();
-    rb.gravityScale = 0f;
-    rb.isKinematic = true;   // no collision response here: the test places the bodies
+    go.AddComponent<Rigidbody2D>().gravityScale = 0f;   // the game gives the pull
     return go.AddComponent<T>();
   }
 
@@ -106,19 +104,19 @@ public class LevelElementsTests : EngineTest {
       Box("Zone", 0, -1, 2, 1.8f, true).AddComponent<GravityZone>().fixedGravityDirection = GlobalEnums.GravityDirection.Up;
     }, floor: false);
     Assert.Equal(Vector2.up, block.GetGravityVector());
-    player.Rigidbody().velocity = new Vector2(3, -5);
-    block.SendMessage("OnCollisionEnter2D", new Collision2D(player.gameObject));
-    Assert.Equal(2.6f, block.maxSpeed);
-    Assert.Equal(new Vector2(3, 0), player.Rigidbody().velocity);
-    player.Rigidbody().velocity = new Vector2(0, -5);
-    block.SendMessage("OnCollisionStay2D", new Collision2D(player.gameObject));
-    Assert.Equal(new Vector2(0, -5), player.Rigidbody().velocity);   // stopped once per ride
+    Engine.Run(10);
+    Assert.Equal(2.6f, block.maxSpeed);                  // the player rides it up
+    Assert.Equal(2.6f, block.Rigidbody().velocity.y, 3);
+    Assert.Equal(0f, player.Rigidbody().velocity.y);
 
-    block.SendMessage("OnCollisionExit2D", new Collision2D(player.gameObject));
+    player.transform.position = block.transform.position + new Vector3(1.5f, 0, 0);   // beside it: touching, not riding
+    Engine.Step();
     Assert.Equal(1000f, block.maxSpeed);
-
-    player.transform.position = new Vector3(0, -3, 0);          // under the block: not riding it
-    block.SendMessage("OnCollisionStay2D", new Collision2D(player.gameObject));
+    player.transform.position = block.transform.position + new Vector3(0, 2, 0);
+    Engine.Step();
+    Assert.Equal(2.6f, block.maxSpeed);
+    player.transform.position += new Vector3(5, 0, 0);   // off it
+    Engine.Step();
     Assert.Equal(1000f, block.maxSpeed);
   }
 
@@ -263,7 +261,8 @@ public class LevelElementsTests : EngineTest {
     Assert.Equal(90f, mirror.transform.eulerAngles.z, 3);
     Input.SetKey(KeyCode.RightArrow, false);
 
-    mirror.SendMessage("OnCollisionEnter2D", new Collision2D(player.gameObject));
+    player.transform.position = mirror.transform.position - new Vector3(1.9f, 0, 0);   // meets the twin
+    Engine.Step();
     Assert.True(Playing("bargaining-win"));
     Assert.True(player.GetAnimator().GetBool("Kill"));
     Assert.False(mirror.GetComponent<Collider2D>().enabled);
@@ -356,7 +355,6 @@ public class LevelElementsTests : EngineTest {
     ScaleObject bubble = null;
     GameObject glow = null, drifting = null, held = null;
     Level(() => {
-      player.gravityFactor = 0f;   // held by its floor: no collision response here
       fan = new GameObject("Fan").AddComponent<RotatingObject>();
       fan.speed = 2f;
       wheel = new GameObject("Wheel").AddComponent<RotatingObject>();
@@ -401,7 +399,6 @@ public class LevelElementsTests : EngineTest {
   public void Particle_zone_runs_its_particles_only_while_the_story_player_is_inside() {
     ParticleSystem dust = null;
     StoryPlayer story = null;
-    Physics2D.queriesHitTriggers = false;   // the project's setting: the ground ray passes through zones
     Engine.Build(() => {
       Box("Ground", 0, -0.5f, 100, 1);
       GameObject sp = Box("StoryPlayer", 0, 1, 1, 2);

@@ -16,7 +16,6 @@ public class LoadingRoomTests : EngineTest {
   public LoadingRoomTests() {
     InputManager.Enable();
     ProgressManager.pCollection = new ProgressCollection(ProgressManager.lCollection);
-    Physics2D.queriesHitTriggers = false;   // the player's ground ray must not land on the door triggers
   }
 
   static GameObject Box(string name, float x, float w, bool trigger) {

@@ -143,14 +143,16 @@ public class SoundTests : EngineTest
     public void WorldSoundsPlayOnTheirEvents()
     {
         AudioManager am = AudioManager.Instance();
-        GameObject box = null, ground = null, sparks = null, drip = null, lamp = null;
+        GameObject box = null, sparks = null, drip = null, lamp = null;
         Engine.Build(() =>
         {
-            box = new GameObject("box", typeof(AudioSource));
-            box.transform.position = new Vector3(3, 0, 0);
+            box = new GameObject("box", typeof(AudioSource), typeof(BoxCollider2D), typeof(Rigidbody2D));
+            box.transform.position = new Vector3(3, 0.5f, 0);   // resting on the ground
             ObjectAudio oa = box.AddComponent<ObjectAudio>();
             oa.soundName = "blackwall-death";
-            ground = new GameObject("EdgeColliders");
+            GameObject ground = new GameObject("EdgeColliders", typeof(BoxCollider2D));
+            ground.transform.position = new Vector3(0, -0.5f, 0);
+            ground.transform.localScale = new Vector3(20, 1, 1);
             sparks = new GameObject("sparks", typeof(ParticleSystem));
             sparks.GetComponent<ParticleSystem>().startLifetime = 0.3f;
             sparks.AddComponent<ParticleSound>().sound2D = "shatter-level";
@@ -162,19 +164,18 @@ public class SoundTests : EngineTest
             lamp.SetActive(false);
             lamp.AddComponent<PlayAudioOnEnable>().soundname = "introHeartbeat";
         });
-        Engine.Run(10);
-        box.SendMessage("OnCollisionEnter2D", new Collision2D(ground));   // landing at load: silent
+        Engine.Run(10);   // landing at load: silent
         Assert.Equal(new[] { "shatter-level" }, Playing());
         sparks.GetComponent<ParticleSystem>().Stop();
         Engine.Run(20);                                                    // the burst has died out
         sparks.GetComponent<ParticleSystem>().Play();
-        box.SendMessage("OnCollisionEnter2D", new Collision2D(ground));
+        box.transform.position = new Vector3(3, 0.8f, 0);   // lifted: it falls and lands again
         lamp.SetActive(true);
         Engine.Run(30);
         // the burst re-armed after its particles died; the timer fired after 1 s
         Assert.Equal(new[] { "shatter-level", "introHeartbeat", "shatter-level", "hidden-patform-spawning" }, Sources().Take(4).Select(s => s.clip.name));
         AudioSource thud = Sources3D().Single(s => s.isPlaying);
-        Assert.Equal(("blackwall-death", new Vector3(3, 0, 0)), (thud.clip.name, thud.transform.position));
+        Assert.Equal(("blackwall-death", new Vector3(3, 0.5f, 0)), (thud.clip.name, thud.transform.position));
     }
 
     [Fact]
@@ -245,13 +246,13 @@ public class SoundTests : EngineTest
         GameObject z = new GameObject(typeof(T).Name, typeof(BoxCollider2D));
         z.transform.position = new Vector3(x, 1, 0);
         z.GetComponent<BoxCollider2D>().size = new Vector2(width, 4);
+        z.GetComponent<BoxCollider2D>().isTrigger = true;
         return z.AddComponent<T>();
     }
 
     [Fact]
     public void MusicZonesChangeTheMusicAndLeavingAZoneRestoresIt()
     {
-        Physics2D.queriesHitTriggers = false;
         AudioManager am = AudioManager.Instance();
         AudioClip dawn = Clip("Audio/Music/Dawn"), drift = Clip("Audio/Music/Drift"), dusk = Clip("Audio/Music/Dusk");
         StoryPlayer p = null;
@@ -279,7 +280,6 @@ public class SoundTests : EngineTest
     [Fact]
     public void SoundByPositionPlaysWhileThePlayerRunsForwardThroughIt()
     {
-        Physics2D.queriesHitTriggers = false;
         InputManager.Enable();
         InputManager.ResetSmoothing();
         AudioSource creak = null;
@@ -312,14 +312,12 @@ public class SoundTests : EngineTest
     [Fact]
     public void FootstepsPlayTheSurfaceClipChangeAtTheBorderAndStopOnStateEnter()
     {
-        Physics2D.queriesHitTriggers = false;
         AudioManager.Instance();
         StoryPlayer p = null;
         Engine.Build(() =>
         {
             p = Story(0, typeof(PlayerSoundEvents));
             ChangePlayerSound c = Zone<ChangePlayerSound>(10, 4);
-            c.GetComponent<BoxCollider2D>().isTrigger = true;
             c.newSound = PlayerSoundEvents.Stepsound.player_step_snow;
             c.newClipCount = 3;
         });

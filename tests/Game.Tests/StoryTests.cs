@@ -13,9 +13,6 @@ public class StoryTests : EngineTest {
   const BindingFlags Any = BindingFlags.Static | BindingFlags.NonPublic;
 
   public StoryTests() {
-    // The project's physics settings: raycasts pass through trigger zones, so the story
-    // player's ground ray only finds the ground.
-    Physics2D.queriesHitTriggers = false;
     Startup.qfxQuality = Startup.GFXQuality.Desktop;
     ScreenUpsampler.upsampleFactor = 1;
     MenuActivator.bActive = false;
