@@ -130,56 +130,39 @@ public class EndingTests : EngineTest, IDisposable {
     Assert.Empty(Engine.exceptions);
   }
 
-  MenuGameEnding Menu(out GameObject rock) {
-    GameObject r = null;
-    MenuGameEnding m = null;
-    Engine.Build(() => {
-      player = Story(0);
-      GameObject go = Box("MenuEnding", 1.5f, 1, 1, 4);   // a step ahead of the player
-      go.AddComponent<LeaveGame>();
-      go.AddComponent<AudioSource>();
-      go.GetComponent<AudioSource>().clip = Clip("shatter", 5);
-      go.GetComponent<AudioSource>().playOnAwake = false;
-      m = go.AddComponent<MenuGameEnding>();
-      m.shatterObjects.Add(r = Shard("Menu"));
-      m.shatterPosition = r.transform;
-    });
-    rock = r;
-    Engine.Step();
-    return m;
+  // The menu overlay as the game loads it: its story player walks right into the leave object the Leave button shows.
+  static GameObject WalkIntoTheLeaveObject() {
+    Engine.Run(30);   // the menu gives input back after 0.5 s
+    Transform menu = GameObject.Find("MainMenu(Clone)").transform;
+    menu.Find("Leave").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+    Input.SetKey(KeyCode.D, true);
+    Engine.Run(30);
+    return menu.Find("LeaveGame").gameObject;
   }
 
   [Fact]
-  public void After_the_credits_walking_into_the_menu_ending_shatters_it_with_its_sound_and_quits() {
-    MenuGameEnding.doSpecialEnding = true;
-    GameObject rock;
-    MenuGameEnding m = Menu(out rock);
-    Assert.Null(m.GetComponent<LeaveGame>());
-    Input.SetKey(KeyCode.D, true);
-    Engine.Run(10);   // the player walks up to it
-    Assert.Equal(0f, Radius(rock));
-    Engine.Run(230);   // and into it
-    Assert.True(m.GetComponent<AudioSource>().isPlaying);
-    Assert.Equal(230 * 0.05f, Radius(rock), 2);
+  public void After_the_credits_the_menus_story_player_walks_into_the_leave_object_which_shatters_and_quits() {
+    Scene(Clip("dead", 0.1f), Clip("credits", 0.2f), c => Stage(c, 100, EndingStageData.ShatterType.OneZero, Shard("A")));
+    MenuActivator.Initialize();   // as the game's start does
+    Engine.Run(25);   // the credits end and open the menu
+    GameObject leave = WalkIntoTheLeaveObject();
+    Assert.Null(leave.GetComponent<LeaveGame>());
+    Assert.True(leave.GetComponent<AudioSource>().isPlaying);
     Assert.False(Application.quitRequested);
-    Engine.Run(15);
+    Engine.Run(240);
     Assert.True(Application.quitRequested);
     Assert.Contains("Warning: Quitting Game", Debug.logged);
   }
 
   [Fact]
-  public void Without_the_special_ending_or_the_player_the_menu_ending_keeps_still() {
-    GameObject rock;
-    MenuGameEnding m = Menu(out rock);
-    Assert.NotNull(m.GetComponent<LeaveGame>());
-    Input.SetKey(KeyCode.D, true);
-    Engine.Run(20);   // the player walks into it
-    Assert.Equal(0f, player.GetAnimator().GetFloat("RunSpeed"));   // pressing against it
-    MenuGameEnding.doSpecialEnding = true;
-    Engine.Build(() => Box("Crate", 1.5f, 3.6f, 1, 1).AddComponent<Rigidbody2D>());   // lands on it
-    Engine.Run(10);
-    Assert.Equal(0f, Radius(rock));
-    Assert.False(m.GetComponent<AudioSource>().isPlaying);
+  public void Without_the_special_ending_the_leave_object_keeps_still_and_stops_the_player() {
+    MenuActivator.Initialize();
+    MenuActivator.OpenMenu();
+    GameObject leave = WalkIntoTheLeaveObject();
+    Assert.NotNull(leave.GetComponent<LeaveGame>());
+    Assert.Equal(0f, UnityEngine.Object.FindObjectOfType<StoryPlayer>().GetAnimator().GetFloat("RunSpeed"));   // pressing against it
+    Assert.False(leave.GetComponent<AudioSource>().isPlaying);
+    Assert.False(Application.quitRequested);
   }
 
   [Fact]

@@ -15,7 +15,9 @@ public abstract class EngineTest : IDisposable {
     Directory.CreateDirectory(dataPath);
     Application.persistentDataPath = dataPath;
     Engine.Reset();
-    typeof(VoiceOverCore).GetField("currentClip", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);   // a new game's voice channel
+    // A new game: no voice line played, the language system not quitting.
+    typeof(VoiceOverCore).GetField("currentClip", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+    typeof(SmartLocalization.LanguageSystem).GetField("IsQuitting", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
   }
 
   public void Dispose() {

@@ -12,7 +12,6 @@ public class StartTests : EngineTest {
   public StartTests() {
     Startup.m_cloudProvider = Startup.CloudProvider.Uninitialized;
     typeof(CloudProviderBase).GetField("OnCloudLoadComplete", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(Cloud.Provider, null);
-    typeof(LanguageSystem).GetField("IsQuitting", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
     RenbeVo.Achievement.Agent = null;
     RenbeVo.Achievements.all = new RenbeVo.Achievement[0];
     SubtitlesCore.showSubtitles = false;
