@@ -97,10 +97,11 @@ public class MenuActivator : MonoBehaviour
                 Lighting2D.ReInitialize();
             }
             
-            // Resumes music saved by OpenMenu at 0.5; with none saved, music is stopped.
+            // Resumes music saved by OpenMenu at 0.5 unless it still plays; with none saved, music is stopped.
             if (AudioManager.Instance().GetSavedMusic() != null)
             {
-                AudioManager.Instance().PlayMusic(AudioManager.Instance().GetSavedMusic(), 0.5f, true);
+                if (!AudioManager.Instance().IsMusicPlaying(AudioManager.Instance().GetSavedMusic()))
+                    AudioManager.Instance().PlayMusic(AudioManager.Instance().GetSavedMusic(), 0.5f, true);
             }
             else
             {

@@ -13,6 +13,7 @@ public class EndingTests : EngineTest, IDisposable {
   static void ResetStatics() {
     MenuGameEnding.doSpecialEnding = false;
     MenuActivator.bActive = false;
+    LeaveGame.inactive = true;
     InputManager.Enable();
   }
 
@@ -108,7 +109,8 @@ public class EndingTests : EngineTest, IDisposable {
 
   [Fact]
   public void When_the_music_ends_the_credits_play_then_A11_unlocks_and_the_menu_opens_for_the_special_ending() {
-    AudioClip credits = Clip("credits", 0.2f);
+    AudioClip credits = Clip("credits", 1f);
+    Engine.LoadScene(2);   // a level: Escape opens the menu outside scene 0
     Scene(Clip("dead", 0.1f), credits, c => Stage(c, 100, EndingStageData.ShatterType.OneZero, Shard("A")));
     MenuActivator.Initialize();   // as the game's start does
     AudioManager am = AudioManager.Instance();
@@ -117,13 +119,14 @@ public class EndingTests : EngineTest, IDisposable {
     Assert.True(MenuGameEnding.doSpecialEnding);
     Engine.Run(3);
     float position = am.GetMusicTime();
-    ending.gameObject.SetActive(false);   // as the menu hides the scene
-    Engine.Run(3);
-    ending.gameObject.SetActive(true);
-    Assert.Equal(position, am.GetMusicTime(), 4);
-    Assert.False(InBetween.Achievements.A11_Credits.unlocked);
+    void Escape() { Input.SetKey(KeyCode.Escape, true); Engine.Run(2); Input.SetKey(KeyCode.Escape, false); }
+    Escape();   // the menu opened and closed part-way
+    Engine.RunSeconds(0.6f);
+    Escape();
     Assert.False(MenuActivator.bActive);
-    Engine.Run(12);
+    Assert.InRange(am.GetMusicTime(), position, position + 0.1f);
+    Assert.False(InBetween.Achievements.A11_Credits.unlocked);
+    Engine.Run(60);
     Assert.True(InBetween.Achievements.A11_Credits.unlocked);
     Assert.True(MenuActivator.bActive);
     Assert.False(ending.gameObject.activeSelf);

@@ -205,6 +205,20 @@ public class SceneLightingTests : EngineTest {
   }
 
   [Fact]
+  public void A_lit_level_keeps_its_lighting_camera_after_the_menu_opened_and_closed() {
+    MenuActivator.bActive = false;
+    MenuActivator.Initialize();
+    Engine.LoadScene(2);
+    Camera cam = null;
+    Engine.Build(() => { cam = LitCamera("cam", Vector3.zero); Light(false, 2); });
+    void Escape() { Input.SetKey(KeyCode.Escape, true); Engine.Run(2); Input.SetKey(KeyCode.Escape, false); Engine.RunSeconds(0.6f); }
+    Escape();
+    Escape();
+    Assert.False(MenuActivator.bActive);
+    Assert.Single(Object.FindObjectsOfType<Lighting2DLightingCamera>(), c => c.effectCamera == cam);
+  }
+
+  [Fact]
   public void Only_four_lights_cast_shadows_each_in_its_own_channel() {
     var lights = new List<Light2D>();
     Engine.Build(() => { for (int i = 0; i < 5; i++) lights.Add(Light(true, 2)); });
