@@ -190,6 +190,11 @@ public class AudioManager : MonoBehaviour
 		voiceSource.bypassListenerEffects = true;
 		voiceSource.bypassEffects = true;
 		
+		// StopMusic swaps the two music sources, so the fade source plays music next.
+		fadeSource.bypassReverbZones = true;
+		fadeSource.bypassListenerEffects = true;
+		fadeSource.bypassEffects = true;
+		
 		
 		// Automatically register any named clips defined in serialized fields
 		foreach(var clip in namedClips)
@@ -495,6 +500,7 @@ public class AudioManager : MonoBehaviour
 		musicSource.Stop();
 		musicSource.clip = inClip;
 		musicSource.loop = loop;
+		musicSource.pitch = musicPitch;
 		musicSource.volume = 0f;
 		musicVolume = 0f;
 		SetMusicVolume(desiredVolume, fadeDuration);
@@ -799,6 +805,12 @@ public class AudioManager : MonoBehaviour
 			// The voice fade steps 0.01 per frame, so it depends on frame rate. From full volume
 			// it takes 100 frames.
 			voiceSource.volume = Mathf.MoveTowards(voiceSource.volume, 0f, 0.01f);
+			// A silent voice is stopped, so the music is no longer ducked for it.
+			if (voiceSource.volume <= 0f)
+			{
+				voiceSource.Stop();
+				fadeVoice = false;
+			}
 		}
 	}
 

@@ -10,7 +10,7 @@ class ColorChanger
     SpriteRenderer sRenderer;
     Image image;
 
-	public ColorChanger(Renderer renderer, string colorType = "_Color")
+	public ColorChanger(Component renderer, string colorType = "_Color")
     {
         // Exact type comparison: subclasses of these renderers match no branch and every call does
         // nothing.

@@ -9,11 +9,12 @@ public class ColorChangerTest : MonoBehaviour
 
     /// <summary>
     /// Falls back to this object's Renderer when none is assigned in the inspector.
+    /// A UI object has no Renderer, so its CanvasRenderer is used.
     /// </summary>
     void Awake()
     {
         if (r == null) r = GetComponent<Renderer>();
-        cc = new ColorChanger(r);
+        cc = r != null ? new ColorChanger(r) : new ColorChanger(GetComponent<CanvasRenderer>());
     }
 
     void Update()

@@ -30,10 +30,12 @@ public class ControllerInspector {
     }
 
     string[] joysticks = Input.GetJoystickNames();
-    // With no joysticks at all, both the active flag and the current profile keep their last
-    // values.
-    if(joysticks.Length == 0)
+    // With no joysticks at all, the active flag is cleared and the current profile keeps its last
+    // value.
+    if(joysticks.Length == 0) {
+      _hasActiveController = false;
       return;
+    }
 
     // Takes the first non-empty name; Unity may leave empty entries for disconnected slots.
     foreach(var joystick in joysticks) {

@@ -39,6 +39,7 @@ public class CustomMeshText : MonoBehaviour {
 	[Divider(2, 3, 3)]
 	public bool changeColor;
 	public Color color = Color.white;
+	private Material colorMaterial;
 
 
 	void OnEnable()
@@ -151,6 +152,9 @@ public class CustomMeshText : MonoBehaviour {
 				// untouched.
 				material = new Material(gg.sharedMaterial);
 				material.color = color;
+				// The copy made by the last rebuild goes with its letters.
+				if(colorMaterial != null) Destroy(colorMaterial);
+				colorMaterial = material;
 			}
 
 			gg.sharedMaterial = material;
@@ -184,6 +188,8 @@ public class CustomMeshText : MonoBehaviour {
 			ci.transform = filter.transform.localToWorldMatrix;
 
 			combineInstances.Add(ci);
+			// The combined mesh replaces the letter, so it is not drawn twice.
+			Destroy(go);
 		}
 
 		GameObject result = new GameObject();

@@ -11,8 +11,9 @@ public class GetPS3Mapping : MonoBehaviour {
 	
 	void OnGUI () {
 		
-		// Indexing [0] throws when no joystick is connected, which stops the overlay from drawing.
-		GUI.Label(new Rect(20,20,400,20), "Active Joystick: " + Input.GetJoystickNames()[0] + ".");
+		// With no joystick connected, the name is shown as none.
+		string[] joysticks = Input.GetJoystickNames();
+		GUI.Label(new Rect(20,20,400,20), "Active Joystick: " + (joysticks.Length > 0 ? joysticks[0] : "none") + ".");
 		
 		// Each row is 20 pixels below the previous one, starting 40 from the top, under the
 		// joystick name.

@@ -26,6 +26,7 @@ public class Lighting2D
 			if (_lightmapSize != value)
 			{
 				_lightmapSize = value;
+				if (lightmap != null) lightmap.Release();
 				lightmap = null;
 				lightmap = new RenderTexture((int)lightmapSize.x, (int)lightmapSize.y, 0, RenderTextureFormat.Default, RenderTextureReadWrite.Linear);
 			}
@@ -41,9 +42,9 @@ public class Lighting2D
 
 	public static void Initialize(bool castShadows = false)
 	{
-		// Rebuilds when the screen count changes or the first camera has been destroyed, e.g.
-		// after a scene load.
-		if (lightingCamera.Count != numberOfScreens || (lightingCamera.Count > 0 && lightingCamera[0] == null))
+		// Rebuilds when none is held (a scene without lit cameras looks again), when the screen count
+		// changes or when the first camera has been destroyed, e.g. after a scene load.
+		if (lightingCamera.Count == 0 || lightingCamera.Count != numberOfScreens || (lightingCamera.Count > 0 && lightingCamera[0] == null))
 		{
 			lightingCamera.Clear();
 
@@ -65,7 +66,7 @@ public class Lighting2D
 			}
 
 			// numberOfScreens ends up as the number of cameras found, so the next call does not
-			// rebuild while that count holds.
+			// rebuild while that count holds, unless it is none.
 			numberOfScreens = cams.Count;
 		}
 
@@ -102,6 +103,8 @@ public class Lighting2D
 		if (castShadows)
 		{
 			// We actually have a max number of lights per scene that can cast shadows
+			// Once the shadow cameras are gone with their scene, all four channels are free again.
+			if (GameObject.FindObjectOfType(typeof(Lighting2DShadowCamera)) == null) lightShadowCount = 0;
 			if (lightShadowCount >= 4)
 			{
 				return null;

@@ -64,6 +64,12 @@ public class Lighting2DApplyLightingToCamera : MonoBehaviour
 		mtlCombine.SetTexture("_NoiseTex", depressionNoise);
 	}
 
+	void OnDestroy()
+	{
+		_instances.Remove(this);
+		Destroy(mtlCombine);
+	}
+
 	void OnRenderImage(RenderTexture src, RenderTexture dest) 
 	{
 		mtlCombine.SetColor("_Color", color);

@@ -92,6 +92,11 @@ public class PreviewSlider : MonoBehaviour {
             }
             else
             {
+                // The slide ends exactly on its page, whatever the curve's last applied value.
+                Vector2 pos = rTrans.anchoredPosition;
+                pos.x = (-counter) * rTrans.rect.width;
+                rTrans.anchoredPosition = pos;
+
                 animating = false;
                 _counter = counter;
             }

@@ -8,24 +8,24 @@ public class ProceduralAnimationMenu : MonoBehaviour {
     private Vector3 handReset, handUp, handDown;
 
     /// <summary>
-    /// Transform.Rotate adds to the current rotation every frame, so the hand keeps turning while
-    /// input is held. Positive input on either axis selects handUp.
+    /// The hand is set to the pose for the input each frame, so it holds it while input is held
+    /// and returns to handReset without input. Positive input on either axis selects handUp.
     /// </summary>
     private void LateUpdate() {
         if (isInMenu) {
             if (InputManager.GetAxisRaw("UpDown") > 0 || InputManager.GetAxisRaw("GravityUpDown") > 0) {
                 if (frontHandController != null) {
-                    frontHandController.Rotate(handUp);
+                    frontHandController.localEulerAngles = handUp;
                 }
             }
             else if (InputManager.GetAxisRaw("UpDown") < 0 || InputManager.GetAxisRaw("GravityUpDown") < 0) {
                 if (frontHandController != null) {
-                    frontHandController.Rotate(handDown);
+                    frontHandController.localEulerAngles = handDown;
                 }
             }
             else {
                 if (frontHandController != null) {
-                    frontHandController.Rotate(handReset);
+                    frontHandController.localEulerAngles = handReset;
                 }
             }
         }
@@ -39,12 +39,12 @@ public class ProceduralAnimationMenu : MonoBehaviour {
     public void SwitchToMenu(bool inMenu) {
         if (inMenu) {
             isInMenu = true;
-            handReset = new Vector3(frontHandController.rotation.x, frontHandController.rotation.y,
-                frontHandController.rotation.z);
-            handUp = new Vector3(frontHandController.rotation.x, frontHandController.rotation.y,
-                frontHandController.rotation.z - 20);
-            handDown = new Vector3(frontHandController.rotation.x, frontHandController.rotation.y,
-                frontHandController.rotation.z + 20);
+            handReset = new Vector3(frontHandController.localEulerAngles.x, frontHandController.localEulerAngles.y,
+                frontHandController.localEulerAngles.z);
+            handUp = new Vector3(frontHandController.localEulerAngles.x, frontHandController.localEulerAngles.y,
+                frontHandController.localEulerAngles.z - 20);
+            handDown = new Vector3(frontHandController.localEulerAngles.x, frontHandController.localEulerAngles.y,
+                frontHandController.localEulerAngles.z + 20);
         }
         else {
             isInMenu = false;

@@ -96,6 +96,8 @@ public class ScreenJoystick : MonoBehaviour
         // here to keep the stick from staying locked to a finger id that is gone.
         currentFingerId = -1;
         output = Vector2.zero;
+        // Before the first Start the images are not looked up yet.
+        if (baseGfx == null) return;
         SetImageAlpha(baseGfx, 0f);
         SetImageAlpha(stickGfx, 0f);
     }

@@ -26,6 +26,8 @@ public class ScreenUpsampler : MonoBehaviour
 		// Size is the screen divided by upsampleFactor with integer division, so 1921 / 2 gives
 		// 961. The texture is created once here, so later changes to upsampleFactor do not resize
 		// it.
+		// The texture made by an earlier Awake (a reloaded scene) is replaced, so it is freed.
+		if (downSampledImage != null) Destroy(downSampledImage);
 		downSampledImage = new RenderTexture (Screen.width / upsampleFactor, Screen.height / upsampleFactor, 0, RenderTextureFormat.ARGB32, RenderTextureReadWrite.Linear);
 		// Point filtering keeps texels sharp so the hq2x shader alone decides the smoothing.
 		downSampledImage.filterMode = FilterMode.Point;
@@ -54,6 +56,13 @@ public class ScreenUpsampler : MonoBehaviour
 		// useBlackWhiteFade later has no effect.
 		mtlCombine.shaderKeywords = _shaderKeywords.ToArray();
 		mtlCombine.SetTexture("_MainTex2", Lighting2D.GetLightmap());
+	}
+
+	void OnDestroy()
+	{
+		Destroy(mtlUpsample);
+		Destroy(mtlCombine);
+		Destroy(mtlBlit);
 	}
 
 	void Update () 

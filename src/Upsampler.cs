@@ -44,6 +44,8 @@ public class Upsampler : MonoBehaviour
 
 	void OnRenderImage (RenderTexture src, RenderTexture dest)
 	{
+		// The last frame's texture is given back only now, since OnGUI draws it after this pass.
+		if (rtFull != null) RenderTexture.ReleaseTemporary (rtFull);
 		rtFull = RenderTexture.GetTemporary(Screen.width, Screen.height, 0, RenderTextureFormat.ARGB32, RenderTextureReadWrite.Linear);
 
 		// Half a texel of the incoming source texture.
@@ -51,8 +53,11 @@ public class Upsampler : MonoBehaviour
 		Graphics.Blit(src, rtFull, mtlUpscale);
 
 		Graphics.Blit (src, dest, mtlBlit);
+	}
 
-		RenderTexture.ReleaseTemporary (rtFull);
+	void OnDestroy()
+	{
+		if (rtFull != null) RenderTexture.ReleaseTemporary (rtFull);
 	}
 
 

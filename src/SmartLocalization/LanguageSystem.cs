@@ -92,7 +92,7 @@ namespace SmartLocalization
 				}
 			}
 
-			if (languageCodeToUse != null)
+			if (languageCodeToUse != string.Empty)
 				LanguageManager.Instance.ChangeLanguage(languageCodeToUse);
 
 			// With no languages, languageValues and languages stay null.

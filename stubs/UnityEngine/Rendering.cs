@@ -133,7 +133,9 @@ namespace UnityEngine
         public void Release() { created = false; }
         public static RenderTexture GetTemporary(int width, int height, int depthBuffer = 0, RenderTextureFormat format = RenderTextureFormat.Default, RenderTextureReadWrite readWrite = RenderTextureReadWrite.Default)
         {
-            return new RenderTexture(width, height, depthBuffer, format, readWrite);
+            RenderTexture temp = new RenderTexture(width, height, depthBuffer, format, readWrite);
+            temp.Create();
+            return temp;
         }
         public static void ReleaseTemporary(RenderTexture temp) { if (temp != null) temp.Release(); }
     }

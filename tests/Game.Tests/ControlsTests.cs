@@ -51,7 +51,7 @@ public class ControlsTests : EngineTest {
 
     Check("Windows 10");
     Assert.IsType<PS3Profile>(ControllerInspector.current);
-    Assert.True(ControllerInspector.hasActiveController);
+    Assert.False(ControllerInspector.hasActiveController);
 
     Check("Windows 10", "");
     Assert.False(ControllerInspector.hasActiveController);

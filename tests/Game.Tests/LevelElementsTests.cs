@@ -324,6 +324,7 @@ public class LevelElementsTests : EngineTest {
   public void Colour_button_tints_its_childrens_renderers_and_lights_and_colour_changers_set_renderers() {
     GameObject tinted = null, skipped = null, lamp = null, mesh = null;
     SpriteRenderer sprite = null;
+    UnityEngine.UI.Image image = null;
     Engine.Build(() => {
       GameObject button = new GameObject("Button");
       button.AddComponent<InBetween.Button>().color = InBetween.Button.Color.Red;
@@ -344,6 +345,8 @@ public class LevelElementsTests : EngineTest {
       mesh.AddComponent<ColorChangerTest>().color = Color.green;
       sprite = new GameObject("Sprite").AddComponent<SpriteRenderer>();
       sprite.gameObject.AddComponent<ColorChangerTest>().color = Color.blue;
+      image = new GameObject("Image", typeof(RectTransform)).AddComponent<UnityEngine.UI.Image>();
+      image.gameObject.AddComponent<ColorChangerTest>().color = Color.yellow;
     });
     Engine.Step();
     Assert.Equal(Color.red, tinted.GetComponent<Renderer>().material.color);
@@ -351,6 +354,7 @@ public class LevelElementsTests : EngineTest {
     Assert.Equal(Color.red, lamp.GetComponent<Light2D>().lightColor);
     Assert.Equal(Color.green, mesh.GetComponent<Renderer>().material.color);
     Assert.Equal(Color.blue, sprite.color);
+    Assert.Equal(Color.yellow, image.color);
   }
 
   [Fact]

@@ -308,13 +308,17 @@ public class LevelSelectTests : EngineTest
         float t = Time.time, growth = Mathf.Sin(t) + Mathf.Sin(t * 0.23f);
         Assert.Equal(new Vector2(1f, 4f * growth), m.GetTextureScale("_NoiseTex"));
 
+        hand.localEulerAngles = new Vector3(0, 0, 30);
         pam.SwitchToMenu(true);
         Input.SetKey(KeyCode.W, true);
         Engine.Run(2);
-        Assert.Equal(320f, hand.localEulerAngles.z, 3);
+        Assert.Equal(10f, hand.localEulerAngles.z, 3);   // held 20 degrees up from its rest
         Input.SetKey(KeyCode.W, false);
         Input.SetKey(KeyCode.S, true);
-        Engine.Run(1);
-        Assert.Equal(340f, hand.localEulerAngles.z, 3);
+        Engine.Run(2);
+        Assert.Equal(50f, hand.localEulerAngles.z, 3);
+        Input.SetKey(KeyCode.S, false);
+        Engine.Run(2);
+        Assert.Equal(30f, hand.localEulerAngles.z, 3);
     }
 }

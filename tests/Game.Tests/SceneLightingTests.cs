@@ -196,7 +196,9 @@ public class SceneLightingTests : EngineTest {
     Assert.Equal((256, 128), (lightingCam.targetTexture.width, lightingCam.targetTexture.height));
 
     Engine.RegisterScene("L_dawn_01", () => { LitCamera("next", Vector3.one); Light(false, 1); });
+    var effect = cam.GetComponent<Lighting2DApplyLightingToCamera>();
     Application.LoadLevel("L_dawn_01");
+    Assert.DoesNotContain(Lighting2DApplyLightingToCamera.GetInstances(), e => ReferenceEquals(e, effect));
     var built = Object.FindObjectOfType<Lighting2DLightingCamera>();
     Lighting2D.ReInitialize();
     Engine.Step();
@@ -226,6 +228,11 @@ public class SceneLightingTests : EngineTest {
       lights.Take(4).Select(l => l.GetComponent<Renderer>().material.shaderKeywords.Single()));
     Assert.Equal("Standard", lights[4].GetComponent<Renderer>().material.shader.name);
     Assert.Null(lights[4].GetComponentInChildren<Lighting2DShadowCamera>());
+
+    lights.Clear();   // the next scene's shadow lights get the channels again
+    Engine.RegisterScene("L_dawn_01", () => { for (int i = 0; i < 2; i++) lights.Add(Light(true, 2)); });
+    Application.LoadLevel("L_dawn_01");
+    Assert.Equal(new[] { "CHANNEL_R", "CHANNEL_G" }, lights.Select(l => l.GetComponent<Renderer>().material.shaderKeywords.Single()));
   }
 
   [Fact]
@@ -350,7 +357,7 @@ public class SceneLightingTests : EngineTest {
     // Culled at half its rect (a 480x270 picture), rendered at its own rect again.
     Assert.Equal(new Rect(0.5f, 0.5f, 0.5f, 0.5f), upsampler.GetComponent<Camera>().rect);
     var full = (RenderTexture)Field(upsampler, "rtFull");
-    Assert.Equal((1920, 1080), (full.width, full.height));
+    Assert.Equal((1920, 1080, true), (full.width, full.height, full.IsCreated()));   // still held for OnGUI to draw
     Assert.Equal(new Vector4(0.5f * (1f / 480), 0.5f * (1f / 270)), ((Material)Field(upsampler, "mtlUpscale")).GetVector("_XY"));
   }
 
@@ -376,5 +383,10 @@ public class SceneLightingTests : EngineTest {
     SceneLoader.Loader.Load(2, Lighting2D.ReInitialize);
     Engine.RunSeconds(2f);
     Assert.Equal((2, 0f, true), (Application.loadedLevel, FadeImage().color.a, InputManager.GetButton("Fire")));
+
+    Engine.RegisterScene("L_dawn_02", () => { LitCamera("next", Vector3.zero); Light(false, 1); });
+    SceneLoader.Loader.Load("L_dawn_02", Lighting2D.ReInitialize);
+    Engine.RunSeconds(2f);
+    Assert.Equal("next", Object.FindObjectOfType<Lighting2DLightingCamera>().effectCamera.name);   // lit again
   }
 }

@@ -246,16 +246,16 @@ public class TextureMeshTests : EngineTest
         });
         Engine.Step();
         Transform[] parts = label.transform.Cast<Transform>().ToArray();
-        Assert.Equal("ab?", parts[3].name);
-        Assert.Equal(6, parts[3].GetComponent<MeshFilter>().sharedMesh.vertexCount);
+        Assert.Equal("ab?", parts.Single().name);   // the combined mesh replaces the letters
+        Assert.Equal(6, parts[0].GetComponent<MeshFilter>().sharedMesh.vertexCount);
         Assert.All(parts, p => Assert.Equal(new object[] { "Player", 3 }, new object[] { p.GetComponent<Renderer>().sortingLayerName, p.GetComponent<Renderer>().sortingOrder }));
-        float before = parts[2].localPosition.x;
+        float before = parts[0].GetComponent<MeshFilter>().sharedMesh.bounds.max.x;
 
         label.spacing = 1000;
         Engine.Step();
         parts = label.transform.Cast<Transform>().ToArray();
-        Assert.Equal(4, parts.Length);
-        Assert.Equal(before + 2, parts[2].localPosition.x, 4);
+        Assert.Single(parts);
+        Assert.Equal(before + 2, parts[0].GetComponent<MeshFilter>().sharedMesh.bounds.max.x, 4);
     }
 
     [Fact]
