@@ -24,8 +24,8 @@ public class ActivateGameobjects : MonoBehaviour
 			{
 				target.SetActive(activate);
 				
-				// Includes the target itself, and every descendant gets the same state explicitly.
-				Transform[] allChildren = target.GetComponentsInChildren<Transform>();
+				// Includes the target itself, and every descendant, inactive ones too, gets the same state explicitly.
+				Transform[] allChildren = target.GetComponentsInChildren<Transform>(true);
 				foreach(Transform child in allChildren)
 				{
 					child.gameObject.SetActive(activate);

@@ -25,12 +25,12 @@ public class AnimateOnEnter : MonoBehaviour
         {
             if (firstTime)
             {
-                // The clip found here is not passed to Play; the AudioSource plays the clip it
-                // already holds.
+                // The clip found by name is put on the AudioSource before it plays.
                 if(audioClipName != string.Empty)
                 {
                     AudioClip a;
                     AudioManager.Instance().FindClip(audioClipName, out a);
+                    myAudio.clip = a;
                     AudioManager.Instance().Play(myAudio, 1, 1, false);
                 }
                 myAnimator.enabled = true;
@@ -50,8 +50,8 @@ public class AnimateOnEnter : MonoBehaviour
 
     private void Update()
     {
-        // A startTime of -1 means no countdown is running.
-        if(startTime != -1)
+        // A startTime of -1 means no countdown is running; it fires only once the animator is on.
+        if(startTime != -1 && myAnimator.enabled)
         {
             if (startTime + screenSaverTime < Time.time)
             {

@@ -125,11 +125,15 @@ public class ControllTimelapseByInput : MonoBehaviour
             }
 
             float musicBlend = (float) clock.additionalSeconds/(float) (hoursUntilEvent*3600);
-            musicSrc01.volume = AudioManager.Instance().AdjustMusicVolume(1);
-            // Layer 2 is full at 16x and silent at 1x: (16-1)/15 = 1.
-            musicSrc02.volume = AudioManager.Instance().AdjustMusicVolume((Time.timeScale - 1)/15);
-            // The sixth power keeps layer 3 quiet until late; at half progress it is about 0.016.
-            musicSrc03.volume = AudioManager.Instance().AdjustMusicVolume(Mathf.Pow(musicBlend, 6));
+            // The layers exist only when all three clips are set, as in Start.
+            if (musicSrc01 != null && musicSrc02 != null && musicSrc03 != null)
+            {
+                musicSrc01.volume = AudioManager.Instance().AdjustMusicVolume(1);
+                // Layer 2 is full at 16x and silent at 1x: (16-1)/15 = 1.
+                musicSrc02.volume = AudioManager.Instance().AdjustMusicVolume((Time.timeScale - 1)/15);
+                // The sixth power keeps layer 3 quiet until late; at half progress it is about 0.016.
+                musicSrc03.volume = AudioManager.Instance().AdjustMusicVolume(Mathf.Pow(musicBlend, 6));
+            }
         }
         else
         {
@@ -168,9 +172,12 @@ public class ControllTimelapseByInput : MonoBehaviour
             }
         }
 
-        musicSrc01.Stop();
-        musicSrc02.Stop();
-        musicSrc03.Stop();
+        if (musicSrc01 != null && musicSrc02 != null && musicSrc03 != null)
+        {
+            musicSrc01.Stop();
+            musicSrc02.Stop();
+            musicSrc03.Stop();
+        }
         AudioManager.Instance().PlayMusic(aftermathLoop, 2.0f, true);
 
         eventFinished = true;

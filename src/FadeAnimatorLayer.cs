@@ -39,6 +39,9 @@ public class FadeAnimatorLayer : MonoBehaviour {
 	}
 	
 	void OnTriggerStay2D (Collider2D other) {
+		// Only the player sets the blend; the animator and width come from its entry.
+		if(!other.GetComponent<StoryPlayer>()) return;
+
 		// Weight is 1 at the left edge of the collider and 0 at the right; with a width of 10 and
 		// the player at 3 from the left, it is 0.7.
 		float blendAmount = (((startPos.x + fadeDistanceX) - player.transform.position.x) / fadeDistanceX);
@@ -71,13 +74,17 @@ public class FadeAnimatorLayer : MonoBehaviour {
 	}
 	
 	void OnTriggerExit2D (Collider2D other) {
+		if(!other.GetComponent<StoryPlayer>()) return;
+
 		Time.timeScale = 1;
+		Time.fixedDeltaTime = 0.02f;
 		if(blendLayerName != string.Empty)
 			anim.SetLayerWeight(blendLayerIndex, 0);		
 	}
 	
 	void OnDisable() {
-		// Restores normal time if the zone is disabled while the player is inside.
+		// Restores normal time and physics steps if the zone is disabled while the player is inside.
 		Time.timeScale = 1;
+		Time.fixedDeltaTime = 0.02f;
 	}
 }

@@ -19,8 +19,10 @@ public class GapCollider : MonoBehaviour {
 
 	void OnTriggerExit ( Collider other  ){
 		Debug.Log("EXIT");
-        // Any object leaving re-enables the gap, whatever its layer.
-        gapCollider.SetActive(true);
+        // Only an object of the layer that opened the gap closes it again.
+        if(other.gameObject.layer == layerID) {
+            gapCollider.SetActive(true);
+        }
 	}
 
 	void Update () {

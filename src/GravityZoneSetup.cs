@@ -65,6 +65,7 @@ public class GravityZoneSetup : MonoBehaviour {
 	private float _particleSpawnDepth;
 	private float _particleRate;
 	private Vector2 _baseMaterialScaleFactor;
+	private Vector2 _lineMaterialScaleFactor;
 	/// <summary>
 	/// Sets the four border points of the base mesh
 	/// </summary>
@@ -95,6 +96,8 @@ public class GravityZoneSetup : MonoBehaviour {
 		} else if (pos == 1 || pos == 3) {
 			lm.SetTextureScale(lineMaterialTextureType.ToString(), new Vector2(bm.transform.localScale.y * lineMaterialScaleFactor.x, 1 * lineMaterialScaleFactor.y));
 		}
+		// Recorded so Update can tell when the line scale factor changes again.
+		_lineMaterialScaleFactor = lineMaterialScaleFactor;
 	}
 
 	/// <summary>
@@ -385,6 +388,7 @@ public class GravityZoneSetup : MonoBehaviour {
 			_particleRate = particleRate;
 			_particleSpawnDepth = particleSpawnDepth;
 			_baseMaterialScaleFactor = baseMaterialScaleFactor;
+			_lineMaterialScaleFactor = lineMaterialScaleFactor;
 			//Call getBoundingPoints to grab all border points. This will indicate to the generateLine function
 			//if corners should be added
 			Vector3[] borders = getBoundingPoints();
@@ -441,8 +445,9 @@ public class GravityZoneSetup : MonoBehaviour {
 					}
 					else {
 						// Meshes that exist are kept, but each line still gets a new material copy
-						// so it is not shared with another zone.
+						// so it is not shared with another zone, with its texture scale applied again.
 						cloneLineMat(line);
+						updateLineMatScale(l, line);
 					}
 				}
 			}
@@ -555,12 +560,12 @@ public class GravityZoneSetup : MonoBehaviour {
 	void Update () {
         //Set the offset of the textures over time so that they give the illusion of movement.
         if (!Application.isPlaying) { 
+            // One offset is shared by all four lines and advances once per frame; normalize divides
+            // the speed by 10.
+            lineOffset.x += Time.deltaTime * lineSpeed.x / normalize;
+            lineOffset.y += Time.deltaTime * lineSpeed.y / normalize;
             for (int l = 0; l < 4; l++) {
                 Material lineMat = lm.transform.GetChild(l).GetComponent<MeshRenderer>().sharedMaterial;
-                // One offset is shared by all four lines and advances once per line, so each frame
-                // it moves four times the step; normalize divides the speed by 10.
-                lineOffset.x += Time.deltaTime * lineSpeed.x / normalize;
-				lineOffset.y += Time.deltaTime * lineSpeed.y / normalize;
                 lineMat.SetTextureOffset(lineMaterialTextureType.ToString(), lineOffset);
             }
             Material shared_bmMat = bm.GetComponent<MeshRenderer>().sharedMaterial;
@@ -569,10 +574,10 @@ public class GravityZoneSetup : MonoBehaviour {
 			shared_bmMat.SetTextureOffset(baseMaterialTextureType.ToString(), baseOffset);
         }
 		else if (Application.isPlaying) {
+			lineOffset.x += Time.deltaTime * lineSpeed.x / normalize;
+			lineOffset.y += Time.deltaTime * lineSpeed.y / normalize;
 			for (int l = 0; l < 4; l++) {
 				Renderer lineMat = lm.transform.GetChild(l).GetComponent<MeshRenderer>();
-				lineOffset.x += Time.deltaTime * lineSpeed.x / normalize;
-				lineOffset.y += Time.deltaTime * lineSpeed.y / normalize;
 				// In play mode Renderer.material makes a per-instance copy so the shared material
 				// asset is left alone.
 				lineMat.material.SetTextureOffset(lineMaterialTextureType.ToString(), lineOffset);
@@ -679,7 +684,7 @@ public class GravityZoneSetup : MonoBehaviour {
 					updateBaseMeshMatScale();
 				}
 				//Update scale of line 
-				else if (_baseMaterialScaleFactor != lineMaterialScaleFactor) {
+				else if (_lineMaterialScaleFactor != lineMaterialScaleFactor) {
 					//Updates all line materials.
 					for (int l = 0; l < lm.transform.childCount; l++) {
 						Transform lineObj = lm.transform.GetChild(l);

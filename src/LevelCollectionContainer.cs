@@ -305,9 +305,10 @@ public class LevelCollectionContainer : MonoBehaviour
 		}
 		else
 		{
-			// Without the prefab, the container is made with new instead of AddComponent, so it is
-			// not attached to any GameObject.
-			container = new LevelCollectionContainer();
+			// Without the prefab, the container is added to a new GameObject that is kept across
+			// scene loads, as the engine makes components only through AddComponent.
+			container = new GameObject("LevelCollectionContainer").AddComponent<LevelCollectionContainer>();
+			DontDestroyOnLoad(container.gameObject);
 			container.chapters = new List<LevelCollectionChapter>();
 			container.unboundLevels = new List<LevelCollectionLevel>();
 		}

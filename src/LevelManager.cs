@@ -266,9 +266,13 @@ public class LevelManager : MonoBehaviour
 	{
 		LastPlayedData data = ProgressManager.GetLastPlayedData();
 
-		// Reads chapterContainer.Key without a null check, though Awake allows it to be null for
-		// the tutorial.
-		if (chapterContainer.Key.gameplayLevelCount > 1)
+		// A level outside the chapters, such as the tutorial, leads to the first level of the first
+		// chapter, where a new game starts.
+		if (chapterContainer.Key == null)
+		{
+			SceneLoader.Loader.Load(ProgressManager.lCollection.chapters[0].levels[0].id, null);
+		}
+		else if (chapterContainer.Key.gameplayLevelCount > 1)
 		{
 			// If the character has been told the story, but not viewed it, but is allowed to; go to loading.
 			if (data.isAllowedToPlayLastStoryLevel && !data.isLastStoryLevelPlayed && data.storyLevelId != data.nextLevelId)

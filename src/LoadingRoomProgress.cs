@@ -90,13 +90,14 @@ public class LoadingRoomProgress : MonoBehaviour {
 	{
 		// The new index plays Highlighted, the previously active one Deselect, and all others
 		// Normal.
+		int lastIndex = activeIndex;
 		for (int i = 0; i < buttons.Count; i++) {
 			if(i == index)
 			{
 				buttons[i].GetComponent<Animator>().Play ("Highlighted");
 				activeIndex = i;
 			}
-			else if(i == activeIndex)
+			else if(i == lastIndex)
 			{
 				buttons[i].GetComponent<Animator>().Play ("Deselect");
 			}
@@ -119,7 +120,7 @@ public class LoadingRoomProgress : MonoBehaviour {
 		if (other.GetComponent<StoryPlayer> ()) {
 			fadeIn = false;
 			for (int i = 0; i < buttons.Count; i++) {
-				buttons[activeIndex].GetComponent<Animator>().Play ("Deselect");
+				buttons[i].GetComponent<Animator>().Play ("Deselect");
 			}
 		}
 	}

@@ -40,6 +40,9 @@ public class MusicZone : MonoBehaviour {
 	
 	void OnTriggerExit2D (Collider2D other) {
 
+		// Only the player leaving restores the saved music, as only the player entering changed it.
+		if(!other.GetComponent<StoryPlayer>() && !other.GetComponent<MainPlayer>()) return;
+
         AudioClip savedClip = AudioManager.Instance().GetSavedMusic();
 
         // If we're still playing the music that we entered, don't switch music back

@@ -102,8 +102,9 @@ public class PlayAudioOnTrigger : PlayOnTrigger
             return;
 
         // This runs every physics step while inside. Calling Play again on an AudioSource restarts
-        // its clip, so a long stay clip keeps restarting.
-        onStay.Play();
+        // its clip, so it is started only when it is not already playing.
+        if (!onStay.isPlaying)
+            onStay.Play();
     }
 
     protected override void OnExit(Collider2D other)

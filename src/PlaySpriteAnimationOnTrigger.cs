@@ -39,8 +39,8 @@ public class PlaySpriteAnimationOnTrigger : PlayOnTrigger
 	[Tooltip("See all available animations here")]
 	[ReadOnly] public string[] animations; //this array is used just to show you what animations you can change, it's not used otherwise and it's update with the ConvertAnimations method.
 	/// <summary>
-	/// This stores the length from the last conversion. When it no longer matches the array length,
-	/// Update rebuilds the list in the editor.
+	/// This stores the length from the last conversion. When it no longer matches the length of the
+	/// sprite animation list, Update rebuilds the list in the editor.
 	/// </summary>
 	private int animationsCount = 0;
 
@@ -94,7 +94,7 @@ public class PlaySpriteAnimationOnTrigger : PlayOnTrigger
 
 	void Update()
 	{
-		if(!Application.isPlaying && animations != null && animationsCount != animations.Length)
+		if(!Application.isPlaying && tiledTextureScript != null && animationsCount != tiledTextureScript.spriteAnimations.Count)
 			ConvertAnimations();
 	}
 

@@ -31,10 +31,10 @@ public class PlayerSoundEvents : MonoBehaviour {
 
         AudioClip clip;
 
-        // The int Random.Range excludes its upper bound. With clipCount 3 the suffix is 1 or 2, as
-        // in "player_step_wood2"; with clipCount 1 it is always 1.
+        // The int Random.Range excludes its upper bound. With clipCount 3 the suffix is 1, 2 or 3,
+        // as in "player_step_wood2"; with clipCount 1 it is always 1.
         AudioManager.Instance()
-            .FindClip(stepsound.ToString() + Random.Range(1, clipCount), out clip);
+            .FindClip(stepsound.ToString() + Random.Range(1, clipCount + 1), out clip);
 
         myAudio.clip = clip;
         myAudio.Stop();

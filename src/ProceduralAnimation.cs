@@ -160,10 +160,10 @@ public class ProceduralAnimation : MonoBehaviour {
     }
 
     private void RotateHead() {
-        // Guards against an index left stale after objects exit the trigger.
-        if (objectsOfInterest.Count <= 0 || noticeableIndex >= objectsOfInterest.Count) {
-            headTo = new Vector3(headController.transform.rotation.x,
-                headController.transform.rotation.y,
+        // Guards against an index left stale after objects exit the trigger or none is noticeable.
+        if (objectsOfInterest.Count <= 0 || noticeableIndex >= objectsOfInterest.Count || !lookAt) {
+            headTo = new Vector3(headController.transform.localEulerAngles.x,
+                headController.transform.localEulerAngles.y,
                 headController.transform.localEulerAngles.z);
             return;
         }
@@ -178,18 +178,18 @@ public class ProceduralAnimation : MonoBehaviour {
         // 20, otherwise the head turns by the angle itself. A target at 45 gives +20, at 5 gives
         // +5. Each offset is added to the current local z.
         if (angle < -20) {
-            headTo = new Vector3(headController.transform.rotation.x,
-                headController.transform.rotation.y,
+            headTo = new Vector3(headController.transform.localEulerAngles.x,
+                headController.transform.localEulerAngles.y,
                 headController.transform.localEulerAngles.z - 10);
         }
         else if (angle > 10) {
-            headTo = new Vector3(headController.transform.rotation.x,
-                headController.transform.rotation.y,
+            headTo = new Vector3(headController.transform.localEulerAngles.x,
+                headController.transform.localEulerAngles.y,
                 headController.transform.localEulerAngles.z + 20);
         }
         else {
-            headTo = new Vector3(headController.transform.rotation.x,
-                headController.transform.rotation.y,
+            headTo = new Vector3(headController.transform.localEulerAngles.x,
+                headController.transform.localEulerAngles.y,
                 headController.transform.localEulerAngles.z + angle);
         }
     }

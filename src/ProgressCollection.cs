@@ -132,9 +132,8 @@ using UnityEngine;
 		}
 
 		/// <summary>
-		/// Sorts stored chapters into lCollection order. container.Key is an lCollection index used
-		/// on a list that holds only the matched chapters, so the stored chapters must be the first
-		/// N chapters of lCollection.
+		/// Sorts stored chapters into lCollection order. store is filled in lCollection order, so
+		/// each entry's position in it is its slot in the list of matched chapters.
 		/// </summary>
 		private void ReorganizeChapters()
 		{
@@ -157,7 +156,7 @@ using UnityEngine;
 
 			foreach(KeyValuePair<int, LevelCollectionChapter> container in store)
 			{
-				newChapters[container.Key] = container.Value;
+				newChapters[store.IndexOf(container)] = container.Value;
 			}
 
 			chapters = newChapters;

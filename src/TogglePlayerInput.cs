@@ -131,14 +131,16 @@ public class TogglePlayerInput : MonoBehaviour {
 
         if(zoomFactor != 1) {
             if (doZoom) {
+                // The originals are captured only when no zoom is under way, so calling this again
+                // while zoomed or zooming keeps the real distance and offset.
+                if (!toggleZoom) {
+                    originalDistance = storyCamera.distance;
+                    originalCameraOffset = storyCamera.cameraOffset;
+                }
                 toggleZoom = true;
                 curZoomSpeed = minMaxZoomSpeed.y;
                 storyPlayer.useInput = false;
 
-                // The originals are captured at every zoom-in, so calling this again while already
-                // zoomed treats the zoomed distance as the original.
-                originalDistance = storyCamera.distance;
-                originalCameraOffset = storyCamera.cameraOffset;
                 // The guard above excludes zoomFactor 1, which would make this zero and the
                 // divisions in Update divide by zero.
                 zoomDistance = Mathf.Abs(originalDistance - originalDistance * zoomFactor);

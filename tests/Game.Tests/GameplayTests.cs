@@ -204,6 +204,13 @@ public class GameplayTests : EngineTest {
 
   [Fact]
   public void Reaching_the_exit_records_the_level_and_loads_the_next_one_or_the_loading_room() {
+    Level(() => Box("Exit", 8, 1, 1, 2, true).AddComponent<ExitGate>());   // a level outside the chapters, as the tutorial
+    Unshatter();
+    player.transform.position = new Vector3(8, 1, 0);
+    Engine.RunSeconds(5f);
+    Assert.Equal("L_dawn_story_intro", Application.loadedLevelName);        // where a new game starts
+    Assert.Empty(Engine.exceptions);
+
     foreach (string scene in new[] { "L_dawn_01", "L_dawn_02" })
       Engine.RegisterScene(scene, () => Level(() => Box("Exit", 8, 1, 1, 2, true).AddComponent<ExitGate>()));
     Application.LoadLevel("L_dawn_01");
@@ -416,5 +423,17 @@ public class GameplayTests : EngineTest {
     Near(new Vector3(5.7f, 0.35f, 0), emitter.localScale);
     Assert.Equal(4 * 0.96f, emitter.GetComponent<ParticleSystem>().startLifetime, 4);
     Assert.Equal(2f, emitter.GetComponent<ParticleSystem>().emissionRate);
+
+    // The line texture repeats once per unit of the 4 wide side, times the line scale factor, as it is edited.
+    System.Func<GameObject, Vector2> tiling = z => z.transform.Find("Lines").GetChild(0).GetComponent<MeshRenderer>().sharedMaterial.GetTextureScale("_MainTex");
+    GravityZoneSetup setup = zone.GetComponent<GravityZoneSetup>();
+    foreach (float f in new[] { 2f, 1f }) {
+      setup.lineMaterialScaleFactor = new Vector2(f, 1);
+      Engine.Step();
+      Assert.Equal(new Vector2(4 * f, 1), tiling(zone));
+    }
+    GameObject reopened = Object.Instantiate(zone);     // the scene opened again, with its line meshes
+    Engine.Step();
+    Assert.Equal(new Vector2(4, 1), tiling(reopened));
   }
 }

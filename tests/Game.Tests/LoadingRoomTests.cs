@@ -118,7 +118,7 @@ public class LoadingRoomTests : EngineTest {
     Assert.Equal(new[] { "Normal", "Normal", "Normal", "Highlighted", "Normal" }, slots.Select(State));   // at the next door
     player.transform.position = new Vector3(10, 2, 0);
     Engine.Step();
-    Assert.Equal(new[] { "Normal", "Normal", "Highlighted", "Normal", "Normal" }, slots.Select(State));
+    Assert.Equal(new[] { "Normal", "Normal", "Highlighted", "Deselect", "Normal" }, slots.Select(State));
     player.transform.position = new Vector3(-30, 2, 0);
     Engine.Step();
     Assert.Equal("Deselect", State(slots[2]));

@@ -110,6 +110,10 @@ public class ProgressTests : EngineTest {
     Restart();
     Assert.Equal("dawn-01", ProgressManager.pCollection.GetCompletedLevelGUIDs(lc.chapters[0]).Single());
     Assert.Single(ProgressManager.pCollection.chapters);
+
+    CloudVariables.InBetween_InBetweenProgress = "dusk;dusk-01&dawn;dawn-01";   // the middle chapter not among them
+    Restart();
+    Assert.Equal(new[] { "dawn", "dusk" }, ProgressManager.pCollection.chapters.Select(c => c.guid));
   }
 
   [Fact]

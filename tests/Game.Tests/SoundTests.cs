@@ -206,6 +206,8 @@ public class SoundTests : EngineTest
         Assert.Equal(new[] { true, false, false }, playing());
         Engine.Step();
         Assert.Equal(new[] { true, true, false }, playing());
+        Engine.Run(5);
+        Assert.Equal(0.12f, src[1].time, 3);      // the stay clip plays on while the walker stays
         walker.transform.position = new Vector3(5, 0, 0);
         Engine.Step();
         Assert.Equal(new[] { false, false, true }, playing());
@@ -274,6 +276,27 @@ public class SoundTests : EngineTest
     }
 
     [Fact]
+    public void AnotherBodyLeavingAMusicZoneLeavesItsMusicWhileThePlayerStays()
+    {
+        AudioManager am = AudioManager.Instance();
+        AudioClip drift = Clip("Audio/Music/Drift");
+        GameObject crate = null;
+        Engine.Build(() =>
+        {
+            Story(10);
+            Zone<MusicZone>(10, 2).musicClip = drift;
+            crate = new GameObject("crate", typeof(BoxCollider2D), typeof(Rigidbody2D));
+            crate.GetComponent<Rigidbody2D>().isKinematic = true;
+            crate.transform.position = new Vector3(10, 1, 0);
+        });
+        am.PlayMusic(Clip("Audio/Music/Dawn"), 0f, true);
+        Engine.Run(60);
+        crate.transform.position = new Vector3(30, 1, 0);
+        Engine.Run(60);
+        Assert.Equal(new[] { "Drift" }, Playing());
+    }
+
+    [Fact]
     public void SoundByPositionPlaysWhileThePlayerRunsForwardThroughIt()
     {
         InputManager.Enable();
@@ -322,7 +345,7 @@ public class SoundTests : EngineTest
         Assert.Equal("player_step_default1", step());
         p.transform.position = new Vector3(11, 1, 0);
         Engine.Step();
-        Assert.Contains(step(), new[] { "player_step_snow1", "player_step_snow2" });
+        Assert.Contains(step(), new[] { "player_step_snow1", "player_step_snow2", "player_step_snow3" });
         p.transform.position = new Vector3(9, 1, 0);
         Assert.Equal("player_step_default1", step());
         Assert.True(ev.GetComponent<AudioSource>().isPlaying);

@@ -240,12 +240,15 @@ public class StoryTests : EngineTest {
   // ---- 5. trigger zones ----
   [Fact]
   public void Zones_activate_targets_animate_on_entry_stop_random_idles_and_objects_are_destroyed_later() {
-    StoryPlayer player = null; GameObject target = null, child = null, junk = null; AnimateOnEnter actor = null;
+    StoryPlayer player = null; GameObject target = null, child = null, off = null, junk = null; AnimateOnEnter actor = null;
     Engine.Build(() => {
       player = Player(0, null, typeof(RandomAnimation));
       target = new GameObject("Target");
       child = new GameObject("Child");
       child.transform.SetParent(target.transform, false);
+      off = new GameObject("Off");                   // an inactive descendant
+      off.transform.SetParent(child.transform, false);
+      off.SetActive(false);
       target.SetActive(false);
       Zone<ActivateGameobjects>(2).targets = new List<GameObject> { target };
       actor = Zone<AnimateOnEnter>(4);
@@ -254,7 +257,7 @@ public class StoryTests : EngineTest {
       actor.animationState = new AnimationClip { name = "Wave" };
       actor.screensaverState = new AnimationClip { name = "Sleep" };
       actor.idleState = new AnimationClip { name = "Idle" };
-      actor.audioClipName = "wave";
+      actor.audioClipName = "mindimage";             // the named clip, not the one the source holds
       actor.screenSaverTime = 1;
       Zone<DeactivateScripts>(6);
       junk = new GameObject("Junk");
@@ -273,7 +276,8 @@ public class StoryTests : EngineTest {
     Input.SetKey(KeyCode.D, true);
     Engine.RunSeconds(1.2f);
     Input.SetKey(KeyCode.D, false);
-    Assert.True(child.activeInHierarchy && anim.enabled && actor.GetComponent<AudioSource>().isPlaying);
+    Assert.True(child.activeInHierarchy && off.activeInHierarchy && anim.enabled && actor.GetComponent<AudioSource>().isPlaying);
+    Assert.Equal("mindimage", actor.GetComponent<AudioSource>().clip.name);
     Assert.True(anim.GetCurrentAnimatorStateInfo(0).IsName("Wave"));
     Assert.False(player.GetComponentInChildren<RandomAnimation>().enabled);
 
@@ -285,24 +289,31 @@ public class StoryTests : EngineTest {
   }
 
   // ---- 6. time-lapse ----
+  // A time-lapse on a clock, an hour from its event, with the given music layers.
+  static ControllTimelapseByInput Lapse(AudioClip aftermath, params AudioClip[] layers) {
+    AnalogClockAnimator clock = new GameObject("Clock").AddComponent<AnalogClockAnimator>();
+    clock.hours = new GameObject("h").transform;
+    clock.minutes = new GameObject("m").transform;
+    clock.seconds = new GameObject("s").transform;
+    ControllTimelapseByInput lapse = new GameObject("Timelapse").AddComponent<ControllTimelapseByInput>();
+    lapse.clock = clock;
+    lapse.hoursUntilEvent = 1;
+    lapse.eventTriggerName = "Work";
+    lapse.musicLayer01 = layers[0];
+    lapse.musicLayer02 = layers[1];
+    lapse.musicLayer03 = layers[2];
+    lapse.aftermathLoop = aftermath;
+    return lapse;
+  }
+
   [Fact]
   public void Holding_a_direction_speeds_time_and_the_clock_layers_music_then_fires_the_event() {
     StoryPlayer player = null; ControllTimelapseByInput lapse = null; AnalogClockAnimator clock = null;
     AudioClip aftermath = Clip("aftermath");
     Engine.Build(() => {
       player = Player(0);
-      clock = new GameObject("Clock").AddComponent<AnalogClockAnimator>();
-      clock.hours = new GameObject("h").transform;
-      clock.minutes = new GameObject("m").transform;
-      clock.seconds = new GameObject("s").transform;
-      lapse = new GameObject("Timelapse").AddComponent<ControllTimelapseByInput>();
-      lapse.clock = clock;
-      lapse.hoursUntilEvent = 1;
-      lapse.eventTriggerName = "Work";
-      lapse.musicLayer01 = Clip("l1");
-      lapse.musicLayer02 = Clip("l2");
-      lapse.musicLayer03 = Clip("l3");
-      lapse.aftermathLoop = aftermath;
+      lapse = Lapse(aftermath, Clip("l1"), Clip("l2"), Clip("l3"));
+      clock = lapse.clock;
     });
     Engine.Step();
     AudioSource[] layers = lapse.GetComponents<AudioSource>();
@@ -327,6 +338,19 @@ public class StoryTests : EngineTest {
     Engine.RunSeconds(1.3f);
     Assert.True(player.GetAnimator().GetCurrentAnimatorStateInfo(0).IsName("WorkingStandup"));
     Assert.DoesNotContain(layers, l => l.isPlaying);
+    Assert.True(AudioManager.Instance().IsMusicPlaying(aftermath));
+    Assert.Empty(Engine.exceptions);
+  }
+
+  [Fact]
+  public void A_time_lapse_with_a_music_layer_left_unset_still_fires_the_event() {
+    StoryPlayer player = null;
+    AudioClip aftermath = Clip("aftermath");
+    Engine.Build(() => { player = Player(0); Lapse(aftermath, Clip("l1"), null, Clip("l3")); });
+    Input.SetKey(KeyCode.D, true);
+    Engine.Run(200);
+    Engine.RunSeconds(1.3f);
+    Assert.True(player.GetAnimator().GetCurrentAnimatorStateInfo(0).IsName("WorkingStandup"));
     Assert.True(AudioManager.Instance().IsMusicPlaying(aftermath));
     Assert.Empty(Engine.exceptions);
   }
@@ -464,14 +488,21 @@ public class StoryTests : EngineTest {
 
   [Fact]
   public void Fade_zone_slows_time_and_fades_the_layer_across_it_and_restores_on_exit() {
-    StoryPlayer player = null;
+    StoryPlayer player = null; GameObject crate = null;
     Engine.Build(() => {
       player = Player(0);
       FadeAnimatorLayer zone = Zone<FadeAnimatorLayer>(15, 10);
       zone.minTimeScale = 0.5f;
       zone.blendLayerName = "Blend";
+      crate = Box("Crate", 15, 1, 1, 1);
+      crate.AddComponent<Rigidbody2D>().isKinematic = true;
     });
     Animator anim = player.GetAnimator();
+    Engine.Run(2);                                      // another body in the zone before the player
+    crate.transform.position = new Vector3(40, 1, 0);
+    Engine.Run(2);
+    Assert.Empty(Engine.exceptions);
+    Assert.Equal((1f, 0.02f), (Time.timeScale, Time.fixedDeltaTime));
     player.transform.position = new Vector3(12, 1, 0);  // 2 of 10 units in
     Engine.Run(2);
     Assert.Equal((0.5f, 0.01f), (Time.timeScale, Time.fixedDeltaTime));
@@ -481,7 +512,7 @@ public class StoryTests : EngineTest {
     Assert.Equal((0.7f, 0.3f), ((float)Math.Round(Time.timeScale, 3), (float)Math.Round(anim.GetLayerWeight(2), 3)));
     player.transform.position = new Vector3(30, 1, 0);
     Engine.Run(3);
-    Assert.Equal((1f, 0f), (Time.timeScale, anim.GetLayerWeight(2)));
+    Assert.Equal((1f, 0.02f, 0f), (Time.timeScale, Time.fixedDeltaTime, anim.GetLayerWeight(2)));
   }
 
   // ---- 8. intro ----
