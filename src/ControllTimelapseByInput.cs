@@ -125,7 +125,7 @@ public class ControllTimelapseByInput : MonoBehaviour
             }
 
             float musicBlend = (float) clock.additionalSeconds/(float) (hoursUntilEvent*3600);
-            // The layers exist only when all three clips are set, as in Start.
+            // The layers play only when all three exist, as in Start.
             if (musicSrc01 != null && musicSrc02 != null && musicSrc03 != null)
             {
                 musicSrc01.volume = AudioManager.Instance().AdjustMusicVolume(1);
