@@ -83,14 +83,14 @@ public class HiddenPlatform : MonoBehaviour, ITriggerable, IResettable
 
     public void RestoreObjectState(BinaryReader reader)
     {
-        bool especialFlag;
+        bool colliderEnabled;
 
         startHidden = reader.ReadBoolean();
-        especialFlag = reader.ReadBoolean();
+        colliderEnabled = reader.ReadBoolean();
 
         // The saved collider state decides visibility, and the animator is snapped straight to the
         // matching state with no spawn transition.
-        if (especialFlag)
+        if (colliderEnabled)
         {
             // this is to fix a weird desync with the Animator
             myCollider.enabled = true;
