@@ -342,8 +342,8 @@ public class GravityZoneSetup : MonoBehaviour {
 			//Grab default mat and create clone for base mesh.
 			bmMeshMat = Resources.Load("Materials/baseMeshMaterial") as Material;
 			_bmMeshMat = new Material(bmMeshMat);
-			GameObject testParticlePrefab = (GameObject)Resources.Load ("Meshes/base", typeof(GameObject));
-			Mesh baseMesh = GameObject.Instantiate(testParticlePrefab.GetComponent<MeshFilter>().sharedMesh) as Mesh;
+			GameObject baseMeshPrefab = (GameObject)Resources.Load ("Meshes/base", typeof(GameObject));
+			Mesh baseMesh = GameObject.Instantiate(baseMeshPrefab.GetComponent<MeshFilter>().sharedMesh) as Mesh;
 			// Rebuilds only when the base mesh is missing or no longer has the vertex count of the
 			// loaded mesh, which keeps edits already made.
 			if (bm.GetComponent<MeshFilter>().sharedMesh == null || baseMesh.vertexCount != vertexCount) {
