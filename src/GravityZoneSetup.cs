@@ -88,13 +88,13 @@ public class GravityZoneSetup : MonoBehaviour {
 	/// <param name="pos">Position of line</param>
 	/// <param name="lmRef">Transform Reference</param>
 	void updateLineMatScale(int pos, Transform lmRef) {
-		Material lm = lmRef.GetComponent<MeshRenderer>().sharedMaterial;
+		Material lineMat = lmRef.GetComponent<MeshRenderer>().sharedMaterial;
 		if (pos == 0 || pos == 2) {
 			// Lines 0 and 2 run along the width, 1 and 3 along the height, so the texture repeats
 			// once per unit of the side it covers; a width of 4 with factor 1 gives a scale of 4.
-			lm.SetTextureScale(lineMaterialTextureType.ToString(), new Vector2(bm.transform.localScale.x * lineMaterialScaleFactor.x, 1 * lineMaterialScaleFactor.y));
+			lineMat.SetTextureScale(lineMaterialTextureType.ToString(), new Vector2(bm.transform.localScale.x * lineMaterialScaleFactor.x, 1 * lineMaterialScaleFactor.y));
 		} else if (pos == 1 || pos == 3) {
-			lm.SetTextureScale(lineMaterialTextureType.ToString(), new Vector2(bm.transform.localScale.y * lineMaterialScaleFactor.x, 1 * lineMaterialScaleFactor.y));
+			lineMat.SetTextureScale(lineMaterialTextureType.ToString(), new Vector2(bm.transform.localScale.y * lineMaterialScaleFactor.x, 1 * lineMaterialScaleFactor.y));
 		}
 		// Recorded so Update can tell when the line scale factor changes again.
 		_lineMaterialScaleFactor = lineMaterialScaleFactor;
