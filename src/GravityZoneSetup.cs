@@ -257,7 +257,7 @@ public class GravityZoneSetup : MonoBehaviour {
 	/// </summary>
 	void rotateBaseMeshUVs() {
 		// Works on a copy so the mesh asset loaded from Resources is never changed.
-		Mesh baseMesh = GameObject.Instantiate(bm.GetComponent<MeshFilter>().sharedMesh) as Mesh;
+		Mesh baseMesh = GameObject.Instantiate(bm.GetComponent<MeshFilter>().sharedMesh);
 		baseMesh.name = "Generated Mesh";
 		// Always rotates from the stored original UVs, so repeated calls do not add rotations up.
 		Vector2[] bmUVs = (Vector2[])_bmMeshUVs.Clone();
@@ -343,7 +343,7 @@ public class GravityZoneSetup : MonoBehaviour {
 			bmMeshMat = Resources.Load("Materials/baseMeshMaterial") as Material;
 			_bmMeshMat = new Material(bmMeshMat);
 			GameObject baseMeshPrefab = (GameObject)Resources.Load ("Meshes/base", typeof(GameObject));
-			Mesh baseMesh = GameObject.Instantiate(baseMeshPrefab.GetComponent<MeshFilter>().sharedMesh) as Mesh;
+			Mesh baseMesh = GameObject.Instantiate(baseMeshPrefab.GetComponent<MeshFilter>().sharedMesh);
 			// Rebuilds only when the base mesh is missing or no longer has the vertex count of the
 			// loaded mesh, which keeps edits already made.
 			if (bm.GetComponent<MeshFilter>().sharedMesh == null || baseMesh.vertexCount != vertexCount) {
@@ -399,7 +399,7 @@ public class GravityZoneSetup : MonoBehaviour {
 					corner.transform.position = borders[c];
 					//Add cornerObjects to the new border (will only add if there is a prefab defined)
 					if (cornerPrefab != null) {
-						GameObject cornerObject = Instantiate(cornerPrefab, base.transform.position + borders[c], base.transform.rotation) as GameObject;
+						GameObject cornerObject = Instantiate(cornerPrefab, base.transform.position + borders[c], base.transform.rotation);
 						cornerObject.transform.parent = corner.transform;
 					}
 					corner.name = "Corner " + (c+1);
@@ -615,7 +615,7 @@ public class GravityZoneSetup : MonoBehaviour {
 							// Changing the prefab also resets cornerSizeAdjustment to 1 and
 							// thereby sets off the rebuild below.
 							cornerSizeAdjustment = 1;
-							GameObject cornerObject = Instantiate(cornerPrefab, base.transform.position + borders[i], base.transform.rotation) as GameObject;
+							GameObject cornerObject = Instantiate(cornerPrefab, base.transform.position + borders[i], base.transform.rotation);
 							cornerObject.transform.parent = cm.transform.GetChild(i);
                         }
                     }
