@@ -83,7 +83,7 @@ public class MovingPlatform : MonoBehaviour, IResettable
 
 	private void OnTriggerEnter2D(Collider2D other)
 	{
-		if ((bool)other.GetComponent<Player>())
+		if (other.GetComponent<Player>())
 		{
 			myCollider.sharedMaterial = materialLowFriction;
 			// Toggling the collider off and on makes the physics engine use the new material on
@@ -95,7 +95,7 @@ public class MovingPlatform : MonoBehaviour, IResettable
 
 	private void OnTriggerExit2D(Collider2D other)
 	{
-		if ((bool)other.GetComponent<Player>())
+		if (other.GetComponent<Player>())
 		{
 			myCollider.sharedMaterial = materialNormal;
 			myCollider.enabled = false;
