@@ -107,7 +107,7 @@ public class PhysicsSimulatedObject : MonoBehaviour, IResettable
 		// multipliers.
 		levelGravity.x *= (int)gravityHorizontal;
 		levelGravity.y *= (int)gravityVertical;
-		if ((bool)gravityController)
+		if (gravityController)
 		{
 			levelGravity = gravityController.ModifyGravity(levelGravity);
 		}
