@@ -550,14 +550,14 @@ public class LevelManager : MonoBehaviour
 	/// </summary>
 	public T SafeInstantiate<T>(T original) where T : MonoBehaviour 
 	{
-		T instantiated = (T) Instantiate (original);
+		T instantiated = Instantiate (original);
 		instantiated.gameObject.name = Utilities.FixInstantiatedObjectName (instantiated.gameObject.name);
 		destroyOnReset.Add (instantiated.gameObject);
 		return instantiated;
 	}
 	public GameObject SafeInstantiate (GameObject original) 
 	{
-		GameObject instantiated = (GameObject) Instantiate (original);
+		GameObject instantiated = Instantiate (original);
 		destroyOnReset.Add (instantiated);
 		return instantiated;
 	}
