@@ -465,8 +465,8 @@ public class LevelManager : MonoBehaviour
 		
 		MonoBehaviour[] allBehaviours = FindObjectsOfType(typeof(MonoBehaviour)) as MonoBehaviour[];
 		
-		foreach (MonoBehaviour table in allBehaviours) {
-			IResettable resettable = table as IResettable;
+		foreach (MonoBehaviour behaviour in allBehaviours) {
+			IResettable resettable = behaviour as IResettable;
 			if (resettable != null) {
 				MemoryStream ms = new MemoryStream ();
 				BinaryWriter bw = new BinaryWriter(ms);
@@ -477,10 +477,10 @@ public class LevelManager : MonoBehaviour
 				byte[] buffer = ms.GetBuffer();
 				ms.Close ();
 
-				storedMonos.Add (table, buffer);
+				storedMonos.Add (behaviour, buffer);
 				// These objects are only deactivated, never destroyed, so a reset can turn them
 				// back on.
-				storedObjects.Add (table.gameObject);
+				storedObjects.Add (behaviour.gameObject);
 			}
 		}
 	}
