@@ -530,9 +530,9 @@ public class LevelManager : MonoBehaviour
 	/// <summary>
 	/// Indexes outside the stored list, including -1, give null.
 	/// </summary>
-	public GameObject RetrieveReference (int instanceID) {
-		if (instanceID < 0 || instanceID >= storedReferences.Count) return null;
-		return storedReferences[instanceID];
+	public GameObject RetrieveReference (int index) {
+		if (index < 0 || index >= storedReferences.Count) return null;
+		return storedReferences[index];
 	}
 	/// <summary>
 	/// Saved objects are hidden so a reset can restore them; anything else is destroyed.
