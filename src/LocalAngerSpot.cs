@@ -86,22 +86,22 @@ public class LocalAngerSpot : MonoBehaviour, ITriggerable, IResettable
 		// Rotates 10 degrees per second around the view axis.
 		visuals.Rotate(Vector3.forward, Time.deltaTime * 10f);
 		currentTime += Time.deltaTime;
-		float num = UpdateSize();
-		circleCollider.radius = num;
-		visualsMaterial.SetFloat("_NoiseMoveFactor", num);
+		float radius = UpdateSize();
+		circleCollider.radius = radius;
+		visualsMaterial.SetFloat("_NoiseMoveFactor", radius);
 	}
 
 	private float UpdateSize()
 	{
 		// Phase in radians over one cycle: with a cycle of 1, time 0.25 gives sin = 1 (maxRadius)
 		// and 0.75 gives sin = -1 (minRadius); a zero cycle duration yields NaN.
-		float f = Mathf.Repeat(currentTime / pulsateCycleDuration, 1f) * 2f * (float)Math.PI;
-		float num = Mathf.Lerp(minRadius, maxRadius, Mathf.Sin(f) * 0.5f + 0.5f);
-		visuals.localScale = Vector3.one * num * 2f;
+		float phase = Mathf.Repeat(currentTime / pulsateCycleDuration, 1f) * 2f * (float)Math.PI;
+		float radius = Mathf.Lerp(minRadius, maxRadius, Mathf.Sin(phase) * 0.5f + 0.5f);
+		visuals.localScale = Vector3.one * radius * 2f;
 		// The visual is sized to the diameter plus a fixed 2.1 margin; with radius 5 the scale is
 		// 12.1.
 		visuals.localScale += Vector3.one * 2.1f;
-		return num;
+		return radius;
 	}
 
 	/// <summary>
