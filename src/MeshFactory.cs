@@ -55,14 +55,12 @@ public static class MeshFactory {
 			}
 		}
 
-		Mesh m = new Mesh() {
+		return new Mesh() {
 			vertices = vertices,
 			uv = uvs,
 			triangles = indices,
 			normals = normals,
 		};
-
-		return m;
 	}
 
 	private static Vector3 GridCorner(int x, int y) {
