@@ -465,8 +465,8 @@ public class LevelManager : MonoBehaviour
 		
 		MonoBehaviour[] allBehaviours = FindObjectsOfType(typeof(MonoBehaviour)) as MonoBehaviour[];
 		
-		foreach (MonoBehaviour table in allBehaviours) {
-			IResettable resettable = table as IResettable;
+		foreach (MonoBehaviour behaviour in allBehaviours) {
+			IResettable resettable = behaviour as IResettable;
 			if (resettable != null) {
 				MemoryStream ms = new MemoryStream ();
 				BinaryWriter bw = new BinaryWriter(ms);
@@ -477,10 +477,10 @@ public class LevelManager : MonoBehaviour
 				byte[] buffer = ms.GetBuffer();
 				ms.Close ();
 
-				storedMonos.Add (table, buffer);
+				storedMonos.Add (behaviour, buffer);
 				// These objects are only deactivated, never destroyed, so a reset can turn them
 				// back on.
-				storedObjects.Add (table.gameObject);
+				storedObjects.Add (behaviour.gameObject);
 			}
 		}
 	}
@@ -530,9 +530,9 @@ public class LevelManager : MonoBehaviour
 	/// <summary>
 	/// Indexes outside the stored list, including -1, give null.
 	/// </summary>
-	public GameObject RetrieveReference (int instanceID) {
-		if (instanceID < 0 || instanceID >= storedReferences.Count) return null;
-		return storedReferences[instanceID];
+	public GameObject RetrieveReference (int index) {
+		if (index < 0 || index >= storedReferences.Count) return null;
+		return storedReferences[index];
 	}
 	/// <summary>
 	/// Saved objects are hidden so a reset can restore them; anything else is destroyed.
@@ -550,14 +550,14 @@ public class LevelManager : MonoBehaviour
 	/// </summary>
 	public T SafeInstantiate<T>(T original) where T : MonoBehaviour 
 	{
-		T instantiated = (T) Instantiate (original);
+		T instantiated = Instantiate (original);
 		instantiated.gameObject.name = Utilities.FixInstantiatedObjectName (instantiated.gameObject.name);
 		destroyOnReset.Add (instantiated.gameObject);
 		return instantiated;
 	}
 	public GameObject SafeInstantiate (GameObject original) 
 	{
-		GameObject instantiated = (GameObject) Instantiate (original);
+		GameObject instantiated = Instantiate (original);
 		destroyOnReset.Add (instantiated);
 		return instantiated;
 	}
