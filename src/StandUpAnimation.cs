@@ -12,9 +12,9 @@ public class StandUpAnimation : MonoBehaviour
     {
         get
         {
-            bool whatam1 = _isAllowed;
+            bool wasAllowed = _isAllowed;
             _isAllowed = false;
-            return whatam1;
+            return wasAllowed;
         }
         set
         {
