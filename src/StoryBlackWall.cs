@@ -35,9 +35,9 @@ public class StoryBlackWall : MonoBehaviour {
 		
 		lightCamera = FindObjectOfType<Lighting2DApplyLightingToCamera>(); 
 		
-		// At quality level 0 the mesh gets noise vertex colors and the shader switches to its
+		// At Mobile quality the mesh gets noise vertex colors and the shader switches to its
 		// per-vertex variant.
-		if((int)Startup.qfxQuality == 0)
+		if(Startup.qfxQuality == Startup.GFXQuality.Mobile)
 		{
 			Mesh m = GetComponent<MeshFilter>().mesh;
 			m.colors = new Color[m.vertices.Length];
