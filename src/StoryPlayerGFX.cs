@@ -55,7 +55,7 @@ public class StoryPlayerGFX : MonoBehaviour
 	void PrepareGFXObjects(Transform inParent)
 	{
 		//add start object
-		gfxObjects.Add(startAs, (GameObject)Instantiate(GetPlayerGFX(startAs).puppet));
+		gfxObjects.Add(startAs, Instantiate(GetPlayerGFX(startAs).puppet));
 		gfxObjects[startAs].SetActive(false);
 		
 		// Costumes are only prepared for targets of ChangePlayerGFX objects present at setup;
@@ -69,7 +69,7 @@ public class StoryPlayerGFX : MonoBehaviour
 				continue;
 			}
 			
-			gfxObjects.Add(current.changeTo, (GameObject)Instantiate(GetPlayerGFX(current.changeTo).puppet));
+			gfxObjects.Add(current.changeTo, Instantiate(GetPlayerGFX(current.changeTo).puppet));
 			gfxObjects[current.changeTo].transform.parent = inParent;
 			gfxObjects[current.changeTo].transform.localPosition = Vector3.zero;
 			gfxObjects[current.changeTo].SetActive(false);
@@ -81,7 +81,7 @@ public class StoryPlayerGFX : MonoBehaviour
 		if(gfxObjects.ContainsKey(id))
 		{return;}
 		
-		gfxObjects.Add(id, (GameObject)Instantiate(GetPlayerGFX(id).puppet));
+		gfxObjects.Add(id, Instantiate(GetPlayerGFX(id).puppet));
 		gfxObjects[id].transform.parent = transform;
 		gfxObjects[id].transform.localPosition = Vector3.zero;
 		gfxObjects[id].SetActive(false);
