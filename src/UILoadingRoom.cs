@@ -17,7 +17,7 @@ public class UILoadingRoom : MonoBehaviour
 
 	public RectTransform InstantiateUI(RectTransform prefab, Transform parent)
 	{
-		RectTransform ui = (RectTransform)Instantiate (prefab);
+		RectTransform ui = Instantiate (prefab);
 		ui.SetParent (parent, false);
 		return ui;
 	}
