@@ -169,9 +169,9 @@ using UnityEngine;
 			int[] index = lCollection.GetChapterIndicesByLevelGUID(guid);
 			// Example: a 12-level chapter needs 9; with 5 completed this returns 4. It can go
 			// negative once the threshold is passed.
-			float count = (lCollection.chapters[index[0]].levelCount*0.75f);
-			float count2 = chapters[index[0]].levelCount;
-			return (int)(count - count2);
+			float requiredCount = (lCollection.chapters[index[0]].levelCount*0.75f);
+			float completedCount = chapters[index[0]].levelCount;
+			return (int)(requiredCount - completedCount);
 		}
 
 		//Updates only "levelsCompleted", "unlocked" and "sceneCompleted", not "timeCompleted"
