@@ -11,7 +11,7 @@ public class ScaleObject : MonoBehaviour {
 	public bool randomizePhase = true;
 
 	private Vector3 _scale;
-	private Vector3 localScale;
+	private Vector3 targetScale;
 	private float _speed;
 	private float phase;
 	private bool isLight2D;
@@ -29,7 +29,7 @@ public class ScaleObject : MonoBehaviour {
 		_speed = speed;
 		_scale = this.transform.localScale;
 		// Example: original scale 1 and scale 2 oscillates between 1 and 2.
-		localScale = new Vector3( _scale.x* scale, _scale.y*scale, _scale.z*scale );
+		targetScale = new Vector3( _scale.x* scale, _scale.y*scale, _scale.z*scale );
 
 		if (this.gameObject.GetComponent<Light2D>()) {
 			isLight2D = true;
@@ -43,10 +43,10 @@ public class ScaleObject : MonoBehaviour {
 
 		float t = Mathf.Abs( Mathf.Sin( Time.time * _speed + phase ) )  ;
 		if (!isLight2D) {
-			transform.localScale = Vector3.Lerp(localScale, _scale, t );
+			transform.localScale = Vector3.Lerp(targetScale, _scale, t );
 		} else {
 			// Only the x component is used as the range.
-			light2d.lightRange = Vector3.Lerp(localScale, _scale, t ).x;
+			light2d.lightRange = Vector3.Lerp(targetScale, _scale, t ).x;
 		}
 	}
 }
