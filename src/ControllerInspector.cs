@@ -20,11 +20,11 @@ public class ControllerInspector {
   float refreshDelay = 5.0f;
 
   public void Update() {
-    float nextCheck = Time.unscaledTime;
+    float now = Time.unscaledTime;
     // Checks run at most once every refreshDelay seconds of unscaled time, so pausing the game
     // does not stop them.
-    if(nextCheck > time) {
-      time = nextCheck + refreshDelay;
+    if(now > time) {
+      time = now + refreshDelay;
     } else {
       return;
     }
