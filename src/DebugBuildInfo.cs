@@ -13,7 +13,7 @@ public class DebugBuildInfo : MonoBehaviour {
 	public static void Inititalize() {
 		if(instance == null) {
 			GameObject ins = Resources.Load(resource, typeof(GameObject)) as GameObject;
-			instance = (GameObject.Instantiate(ins) as GameObject).GetComponent<DebugBuildInfo>();
+			instance = GameObject.Instantiate(ins).GetComponent<DebugBuildInfo>();
 			DontDestroyOnLoad(instance.transform.gameObject);
 		}
 	}
