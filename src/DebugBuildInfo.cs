@@ -12,8 +12,8 @@ public class DebugBuildInfo : MonoBehaviour {
 	/// </summary>
 	public static void Inititalize() {
 		if(instance == null) {
-			GameObject ins = Resources.Load(resource, typeof(GameObject)) as GameObject;
-			instance = GameObject.Instantiate(ins).GetComponent<DebugBuildInfo>();
+			GameObject prefab = Resources.Load(resource, typeof(GameObject)) as GameObject;
+			instance = GameObject.Instantiate(prefab).GetComponent<DebugBuildInfo>();
 			DontDestroyOnLoad(instance.transform.gameObject);
 		}
 	}
