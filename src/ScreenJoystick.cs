@@ -72,7 +72,7 @@ public class ScreenJoystick : MonoBehaviour
         {
             // The prefab is loaded by its Resources path, and Start looks up child images by name,
             // so the prefab's path and its child names must stay the same.
-            touchpadCanvas = Instantiate(Resources.Load<GameObject>("Prefabs/TouchpadCanvas")) as GameObject; //The holder of all HUD things
+            touchpadCanvas = Instantiate(Resources.Load<GameObject>("Prefabs/TouchpadCanvas")); //The holder of all HUD things
 
             DontDestroyOnLoad(touchpadCanvas); //Don't get destroyed on scene load
         }
