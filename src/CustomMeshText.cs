@@ -102,9 +102,9 @@ public class CustomMeshText : MonoBehaviour {
 			string ch = text[i].ToString();
 			GameObject go;
 			if(!letters.ContainsKey(ch)) {
-				go = Instantiate(letters["default"]) as GameObject;
+				go = Instantiate(letters["default"]);
 			} else {
-				go = Instantiate(letters[ch]) as GameObject;
+				go = Instantiate(letters[ch]);
 			}
 
 			go.transform.parent = container;
