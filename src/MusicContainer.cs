@@ -18,7 +18,7 @@ public class MusicContainer : MonoBehaviour
     {
         if (_instance == null)
         {
-            GameObject obj = Instantiate(Resources.Load("MusicContainer") as GameObject) as GameObject;
+            GameObject obj = Instantiate(Resources.Load("MusicContainer") as GameObject);
             DontDestroyOnLoad(obj);
             _instance = obj.GetComponent<MusicContainer>();
             _instance.Setup();
