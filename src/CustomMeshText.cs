@@ -63,8 +63,7 @@ public class CustomMeshText : MonoBehaviour {
 	{
 		if(!string.IsNullOrEmpty(key)) {
 			// The indexer throws if the key is missing from the language table.
-			string list = languageValues[key];
-			text = list;
+			text = languageValues[key];
 		}
 	}
 
