@@ -145,26 +145,26 @@ public class CustomMeshText : MonoBehaviour {
 	void ChangeColor() {
 		Material material = null;
 		for (int i = 0; i < container.childCount; i++) {
-			Renderer gg = container.GetChild(i).gameObject.GetComponent<Renderer>();
+			Renderer letterRenderer = container.GetChild(i).gameObject.GetComponent<Renderer>();
 			if(i == 0) {
 				// One copied material is shared by all letters, so the charset's material stays
 				// untouched.
-				material = new Material(gg.sharedMaterial);
+				material = new Material(letterRenderer.sharedMaterial);
 				material.color = color;
 				// The copy made by the last rebuild goes with its letters.
 				if(colorMaterial != null) Destroy(colorMaterial);
 				colorMaterial = material;
 			}
 
-			gg.sharedMaterial = material;
+			letterRenderer.sharedMaterial = material;
 		}
 	}
 
 	void SetSorting() {
 		for (int i = 0; i < container.childCount; i++) {
-			Renderer gg = container.GetChild(i).gameObject.GetComponent<Renderer>();
-			gg.sortingLayerName = sortingLayer.ToString();
-			gg.sortingOrder = sortingOrder;
+			Renderer letterRenderer = container.GetChild(i).gameObject.GetComponent<Renderer>();
+			letterRenderer.sortingLayerName = sortingLayer.ToString();
+			letterRenderer.sortingOrder = sortingOrder;
 		}
 	}
 
