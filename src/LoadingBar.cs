@@ -99,8 +99,8 @@ public class LoadingBar : MonoBehaviour
     }
 
     /// <summary>
-    /// This method is never called by name in these files. A value of 1 or more starts the fade-out
-    /// once the fade-in has finished.
+    /// The scene Loader sends this by name (SendMessage) as a load progresses. A value of 1 or more
+    /// starts the fade-out once the fade-in has finished.
     /// </summary>
     void ProgressUpdate(float inProgress)
     {
