@@ -605,8 +605,8 @@ public class AudioManager : MonoBehaviour
 		// Linear falloff between the range bounds: full volume at or below x, silence at or beyond
 		// y. For example, with a range of (1,20) and a distance of 10.5, it returns maxVolume
 		// times 0.5 times the global volume.
-		float volume = Mathf.Clamp((distance - audibleRange.x) / (audibleRange.y - audibleRange.x), 0f, 1f);
-		return maxVolume * (1f - volume) * globalSoundVolume;
+		float falloff = Mathf.Clamp((distance - audibleRange.x) / (audibleRange.y - audibleRange.x), 0f, 1f);
+		return maxVolume * (1f - falloff) * globalSoundVolume;
 	}
 	
 	public float AdjustSoundVolume (float volume)
