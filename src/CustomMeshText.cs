@@ -63,8 +63,7 @@ public class CustomMeshText : MonoBehaviour {
 	{
 		if(!string.IsNullOrEmpty(key)) {
 			// The indexer throws if the key is missing from the language table.
-			string list = languageValues[key];
-			text = list;
+			text = languageValues[key];
 		}
 	}
 
@@ -102,9 +101,9 @@ public class CustomMeshText : MonoBehaviour {
 			string ch = text[i].ToString();
 			GameObject go;
 			if(!letters.ContainsKey(ch)) {
-				go = Instantiate(letters["default"]) as GameObject;
+				go = Instantiate(letters["default"]);
 			} else {
-				go = Instantiate(letters[ch]) as GameObject;
+				go = Instantiate(letters[ch]);
 			}
 
 			go.transform.parent = container;
@@ -146,26 +145,26 @@ public class CustomMeshText : MonoBehaviour {
 	void ChangeColor() {
 		Material material = null;
 		for (int i = 0; i < container.childCount; i++) {
-			Renderer gg = container.GetChild(i).gameObject.GetComponent<Renderer>();
+			Renderer letterRenderer = container.GetChild(i).gameObject.GetComponent<Renderer>();
 			if(i == 0) {
 				// One copied material is shared by all letters, so the charset's material stays
 				// untouched.
-				material = new Material(gg.sharedMaterial);
+				material = new Material(letterRenderer.sharedMaterial);
 				material.color = color;
 				// The copy made by the last rebuild goes with its letters.
 				if(colorMaterial != null) Destroy(colorMaterial);
 				colorMaterial = material;
 			}
 
-			gg.sharedMaterial = material;
+			letterRenderer.sharedMaterial = material;
 		}
 	}
 
 	void SetSorting() {
 		for (int i = 0; i < container.childCount; i++) {
-			Renderer gg = container.GetChild(i).gameObject.GetComponent<Renderer>();
-			gg.sortingLayerName = sortingLayer.ToString();
-			gg.sortingOrder = sortingOrder;
+			Renderer letterRenderer = container.GetChild(i).gameObject.GetComponent<Renderer>();
+			letterRenderer.sortingLayerName = sortingLayer.ToString();
+			letterRenderer.sortingOrder = sortingOrder;
 		}
 	}
 
