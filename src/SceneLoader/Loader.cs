@@ -22,7 +22,7 @@ namespace SceneLoader
 			get {
 				if(_instance == null) {
 					// Requires a prefab at Resources/SceneLoader/SceneLoader carrying a Loader.
-					GameObject g = GameObject.Instantiate(Resources.Load("SceneLoader/SceneLoader") as GameObject) as GameObject; 
+					GameObject g = GameObject.Instantiate(Resources.Load("SceneLoader/SceneLoader") as GameObject); 
 					GameObject.DontDestroyOnLoad(g); //redundancy with singleton, added to ensure that its the option for only one 
 					                                  //existing sceneloader instance at any given moment. 
 					_instance = g.GetComponent<Loader>(); 
@@ -37,7 +37,7 @@ namespace SceneLoader
 		//Setting up the loader (the objects that will respond to the progress bar update), dont wanan be destryed on load 
 		private void Setup(Loader inLoader)
 		{
-			GameObject g = GameObject.Instantiate(inLoader.loadingVisualsPrefab) as GameObject; 
+			GameObject g = GameObject.Instantiate(inLoader.loadingVisualsPrefab); 
 			GameObject.DontDestroyOnLoad(g);
 			
 			Transform[] children = g.GetComponentsInChildren<Transform>();
