@@ -61,7 +61,7 @@ public class ScaleBGPlane : MonoBehaviour
     {
         GameObject o = Resources.Load(path, typeof(GameObject)) as GameObject;
         // The mesh is instantiated so that the edits never touch the shared mesh asset.
-        originalPlaneMesh = (Instantiate(o.GetComponent<MeshFilter>().sharedMesh) as Mesh);
+        originalPlaneMesh = Instantiate(o.GetComponent<MeshFilter>().sharedMesh);
     }
 
     private void UpdatePlaneMesh()
