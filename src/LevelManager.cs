@@ -59,9 +59,9 @@ public class LevelManager : MonoBehaviour
 		if (pauseStatus) MenuActivator.OpenMenu();
 	}
 	
-	private void OnApplicationFocus (bool pauseStatus)
+	private void OnApplicationFocus (bool hasFocus)
 	{
-		if (!pauseStatus) Startup.SetMouseCursor(false);
+		if (!hasFocus) Startup.SetMouseCursor(false);
 	}
 	
 	private static Callback<GameOverlayActivated_t> m_GameOverlayActivated;

@@ -13,9 +13,9 @@ public class StoryManager : MonoBehaviour
 			MenuActivator.OpenMenu();
 		}
 	}
-	void OnApplicationFocus(bool pauseStatus)
+	void OnApplicationFocus(bool hasFocus)
 	{
-		if(!pauseStatus)
+		if(!hasFocus)
 		{
 			Startup.SetMouseCursor();
 		}
