@@ -36,7 +36,7 @@ public class BlackWall : MonoBehaviour, IResettable {
 		myRenderer = this.GetComponent<Renderer>();
 		myAudioSource = this.GetComponent<AudioSource>();
 
-		if (Startup.qfxQuality == Startup.GFXQuality.Mobile) {
+		if (Startup.gfxQuality == Startup.GFXQuality.Mobile) {
 			Mesh mesh = this.GetComponent<MeshFilter>().mesh;
 			mesh.colors = new Color[mesh.vertices.Length];
 			// If the noise texture fails to load, this assigns null.

@@ -11,7 +11,7 @@ public class Startup : MonoBehaviour {
         Mobile,
         Desktop
     }
-    public static GFXQuality qfxQuality = GFXQuality.Desktop;
+    public static GFXQuality gfxQuality = GFXQuality.Desktop;
 
 
     private static Startup instance;
@@ -39,7 +39,7 @@ public class Startup : MonoBehaviour {
 
         Screen.SetResolution(resolution[0], resolution[1], true);
         // The quality is always forced to Mobile, whatever the Desktop default says.
-        qfxQuality = GFXQuality.Mobile;
+        gfxQuality = GFXQuality.Mobile;
 
         Lighting2D.lightmapSize = new Vector2(256, 128);
 

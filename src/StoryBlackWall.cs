@@ -37,7 +37,7 @@ public class StoryBlackWall : MonoBehaviour {
 		
 		// At Mobile quality the mesh gets noise vertex colors and the shader switches to its
 		// per-vertex variant.
-		if(Startup.qfxQuality == Startup.GFXQuality.Mobile)
+		if(Startup.gfxQuality == Startup.GFXQuality.Mobile)
 		{
 			Mesh m = GetComponent<MeshFilter>().mesh;
 			m.colors = new Color[m.vertices.Length];

@@ -14,7 +14,7 @@ public class LevelElementsTests : EngineTest {
     Startup.m_cloudProvider = Startup.CloudProvider.CloudOnce;   // the boot scene has run
     MenuActivator.bActive = false;
     ProgressManager.pCollection = new ProgressCollection(ProgressManager.lCollection);
-    Startup.qfxQuality = Startup.GFXQuality.Desktop;
+    Startup.gfxQuality = Startup.GFXQuality.Desktop;
   }
 
   static T Body<T>(GameObject go) where T : Component {
@@ -155,7 +155,7 @@ public class LevelElementsTests : EngineTest {
 
   [Fact]
   public void Black_wall_advances_backs_off_when_faced_grows_louder_and_kills_past_its_distance() {
-    Startup.qfxQuality = Startup.GFXQuality.Mobile;
+    Startup.gfxQuality = Startup.GFXQuality.Mobile;
     BlackWall wall = null;
     Level(() => {
       GameObject w = new GameObject("BlackWall", typeof(AudioSource));
@@ -192,7 +192,7 @@ public class LevelElementsTests : EngineTest {
     Assert.False(player.IsDead());
     Assert.Equal(-8f, wall.transform.position.x, 3);
     Assert.Equal(2.75f, m.GetVector("_HoleParameters").x);
-    Startup.qfxQuality = Startup.GFXQuality.Desktop;
+    Startup.gfxQuality = Startup.GFXQuality.Desktop;
   }
 
   [Fact]

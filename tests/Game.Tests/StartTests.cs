@@ -16,7 +16,7 @@ public class StartTests : EngineTest {
     RenbeVo.Achievements.all = new RenbeVo.Achievement[0];
     SubtitlesCore.showSubtitles = false;
     Debug.isDebugBuild = false;
-    Startup.qfxQuality = Startup.GFXQuality.Desktop;
+    Startup.gfxQuality = Startup.GFXQuality.Desktop;
     QualitySettings.vSyncCount = 1;
     MenuActivator.bActive = false;
     MenuActivator.CanOpenMenuWithKey(true);
@@ -49,7 +49,7 @@ public class StartTests : EngineTest {
     Assert.True(stick.isSetup);
     Assert.Equal(5, RenbeVo.Achievements.all.Length);
     Assert.Equal(new[] { 1280, 720 }, new[] { Screen.width, Screen.height });
-    Assert.Equal(Startup.GFXQuality.Mobile, Startup.qfxQuality);
+    Assert.Equal(Startup.GFXQuality.Mobile, Startup.gfxQuality);
     Assert.Equal(new Vector2(256, 128), Lighting2D.lightmapSize);
     Assert.Equal(0, QualitySettings.vSyncCount);
     Assert.False(Cursor.visible);

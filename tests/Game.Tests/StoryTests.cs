@@ -13,7 +13,7 @@ public class StoryTests : EngineTest {
   const BindingFlags Any = BindingFlags.Static | BindingFlags.NonPublic;
 
   public StoryTests() {
-    Startup.qfxQuality = Startup.GFXQuality.Desktop;
+    Startup.gfxQuality = Startup.GFXQuality.Desktop;
     ScreenUpsampler.upsampleFactor = 1;
     MenuActivator.bActive = false;
     InputManager.Enable();
